@@ -1,7 +1,5 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using DG.Tweening;
-using PathologicalGames;
 
 public class CannonElement_Selection : MonoBehaviour {
 

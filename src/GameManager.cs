@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 
-using P2T;
 
 
 public class GameManager : MonoBehaviour

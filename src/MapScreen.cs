@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using StackableDecor;
 
 /// <summary>
 /// Owns the ring of world objects shown on the map, its camera framing, lights, fog and the cloud

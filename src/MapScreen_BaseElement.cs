@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using StackableDecor;
 
 /// <summary>
 /// One level marker: a tower and spinning rings while the level is not cleared, a flag and green

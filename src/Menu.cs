@@ -247,9 +247,9 @@ public class Menu : MonoBehaviour
     /// <summary>
     /// Also re-evaluates the heart button, special pack and skin alert on every show and hide.
     /// </summary>
-    public void EnableObj(bool isEnable)
+    public void EnableObj(bool _isEnable)
     {
-        gameObject.SetActive(isEnable);
+        gameObject.SetActive(_isEnable);
 
         if (GameManager.instance.isV17_IAPLives || GameManager.instance.isV17_IAPLives_Remote)
         {
@@ -280,7 +280,7 @@ public class Menu : MonoBehaviour
         }
         else // if not purchased
         {
-            if (isEnable) // only count when game is ended and menu is enabled
+            if (_isEnable) // only count when game is ended and menu is enabled
             {
                 SpecialPackCount++;
                 // The special pack pops up exactly on the fifth menu opening of the session; later
@@ -310,7 +310,7 @@ public class Menu : MonoBehaviour
             }
         }
 
-        if (isEnable)
+        if (_isEnable)
         {
             VoodooSauce.ShowCrossPromo(null, null);
         }
