@@ -120,7 +120,7 @@ public class RingsManager : MonoBehaviour {
 					}
 					if (currentBlockLength > 2) {
 						if(normalIndex - 1 < 0){
-							normalIndex = 35;
+							normalIndex = 36;
 						}
 						safePattern.RingList [r].partArray [normalIndex - 1] = 0;
 					}

@@ -174,7 +174,7 @@ public class LevelRuleTests : GameTest
 
         rings = Build(true, new[] { 34, 35, 0, 1, 10, 11, 12, 13, 14, 20, 21 }, new[] { 33, 34, 35 }, all);
         Assert.Equal(new List<float> { 320, 330, 340 }, rings[0]);   // runs of 3+ lose their last cell, pairs stay
-        Assert.Equal(new List<float> { 350, 350 }, rings[1]);        // a run ending at 35 loses cell 34 instead
+        Assert.Equal(new List<float> { 340 }, rings[1]);             // a run ending at cell 35 loses that cell and stays one run
         Assert.Equal(new List<float> { 10 }, rings[2]);              // a closed ring opens one cell
     }
 
