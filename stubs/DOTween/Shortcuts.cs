@@ -89,9 +89,6 @@ namespace DG.Tweening
         public static Tweener DOFade(this Text target, float endValue, float duration)
             => Fade(target, endValue, duration, () => target.color, c => target.color = c);
 
-        public static Tweener DOColor(this Image target, Color endValue, float duration)
-            => Tint(target, endValue, duration, () => target.color, c => target.color = c);
-
         public static Tweener DOColor(this Text target, Color endValue, float duration)
             => Tint(target, endValue, duration, () => target.color, c => target.color = c);
 

@@ -133,18 +133,6 @@ namespace DG.Tweening
             return count;
         }
 
-        /// <summary>Kills every tween; with complete, each is first sent to its end.</summary>
-        public static int KillAll(bool complete = false)
-        {
-            var all = tweens.ToArray();
-            foreach (var t in all)
-            {
-                if (complete && !t.killed && !t.TargetGone) t.Finish();
-                Remove(t);
-            }
-            return all.Length;
-        }
-
         internal static void Update(float dt)
         {
             ExceptionDispatchInfo error = null;

@@ -48,8 +48,6 @@ public class UICenterOnChild : MonoBehaviour
 	Vector3 mTarget;
 	bool mMoving;
 
-	public GameObject centeredObject { get { return mCenteredObject; } }
-
 	UIPanel FindPanel()
 	{
 		if (mPanel == null)

@@ -12,23 +12,11 @@ using UnityEngine.Purchasing;
 
 namespace UnityEngine.Purchasing
 {
-	public enum InitializationFailureReason
-	{
-		PurchasingUnavailable,
-		NoProductsAvailable,
-		AppNotKnown
-	}
+	public enum InitializationFailureReason { }
 
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
-		ExistingPurchasePending,
-		ProductUnavailable,
-		SignatureInvalid,
-		UserCancelled,
-		PaymentDeclined,
-		DuplicateTransaction,
-		Unknown
+		PaymentDeclined
 	}
 }
 

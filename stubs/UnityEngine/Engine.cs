@@ -15,11 +15,9 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime => deltaTime;
-        public static float time => (float)now;
-        public static float unscaledTime => (float)real;
         public static float realtimeSinceStartup => (float)real;
         public static int frameCount { get; private set; }
-        public static float timeScale = 1, fixedDeltaTime = 0.02f;
+        public static float timeScale = 1;
         internal static void Advance()
         {
             frameCount++;
@@ -153,17 +151,15 @@ namespace UnityEngine
             var y = c.routine.Current;
             c.frame = Time.frameCount; c.wait = y;
             if (y is WaitForSeconds w) c.until = Time.now + w.seconds;
-            else if (y is IEnumerator n && !(y is CustomYieldInstruction)) c.wait = c.owner.StartCoroutine(n);
+            else if (y is IEnumerator n) c.wait = c.owner.StartCoroutine(n);
         }
         static bool Ready(Coroutine c, bool endOfFrame)
         {
-            if (c.wait is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame || c.frame >= Time.frameCount) return false;
             return c.wait switch
             {
                 WaitForSeconds _ => Time.now >= c.until - Eps,
                 Coroutine n => n.done,
-                CustomYieldInstruction y => !y.keepWaiting,
                 _ => true,
             };
         }

@@ -18,7 +18,6 @@ namespace UnityEngine.Events
         readonly List<TAction> listeners = new List<TAction>();
         public void AddListener(TAction call) => listeners.Add(call);
         public void RemoveListener(TAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         protected TAction[] Calls() => listeners.ToArray();
     }
 
@@ -35,10 +34,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase<UnityAction<T0, T1, T2>>
-    {
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var c in Calls()) c(arg0, arg1, arg2); }
-    }
+    public class UnityEvent<T0, T1, T2> : UnityEventBase<UnityAction<T0, T1, T2>> { }
 }
 
 namespace UnityEngine.EventSystems
@@ -53,7 +49,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
         protected virtual void OnEnable() { if (current == null) current = this; }
         protected virtual void OnDisable() { if (current == this) current = null; }
-        public bool IsPointerOverGameObject() => false;
         public bool IsPointerOverGameObject(int pointerId) => false;
     }
 
@@ -62,19 +57,12 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem) { }
     }
 
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position;
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-    }
-
     public enum EventTriggerType
     {
-        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected,
-        Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
+        PointerDown, PointerClick
     }
 
-    /// <summary>Calls the callbacks of its entries for an event (the host calls OnPointerDown/Up/Click).</summary>
+    /// <summary>Holds entries of event callbacks (the host invokes them).</summary>
     public class EventTrigger : MonoBehaviour
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
@@ -86,13 +74,5 @@ namespace UnityEngine.EventSystems
         }
 
         public List<Entry> triggers = new List<Entry>();
-
-        void Execute(EventTriggerType id, BaseEventData data)
-        {
-            foreach (var e in triggers.ToArray()) if (e.eventID == id) e.callback.Invoke(data);
-        }
-        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
-        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject: active state through the hierarchy, tag, layer, components
-// (add, get in self, children and parents, by type or interface), Find by name or path, FindWithTag.
+// (add, get in self and children, by type or interface).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,12 +10,10 @@ namespace UnityEngine
     {
         internal readonly List<Component> comps = new List<Component>();
         internal bool activeSelf_ = true, asset, keep;
-        internal readonly long order = ++Engine.counter;
         public Transform transform { get; internal set; }
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             objName = name;
@@ -36,7 +34,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => activeSelf_;
         public bool activeInHierarchy => activeSelf_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -78,40 +75,8 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type t) => comps.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
         public T[] GetComponents<T>() => comps.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
-        public Component[] GetComponents(Type t) => comps.Where(c => !c.destroyed && t.IsInstanceOfType(c)).ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type t, bool includeInactive = false) =>
-            Engine.Hierarchy(transform).Where(x => includeInactive || x.gameObject.activeInHierarchy).Select(x => x.gameObject.GetComponent(t)).FirstOrDefault(c => c != null);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Engine.Hierarchy(transform).Where(x => includeInactive || x.gameObject.activeInHierarchy).SelectMany(x => x.gameObject.GetComponents<T>()).ToArray();
-        public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var r = new List<T>();
-            for (var x = transform; x != null; x = x.parent)
-                if (includeInactive || x.gameObject.activeInHierarchy) r.AddRange(x.gameObject.GetComponents<T>());
-            return r.ToArray();
-        }
-
-        // ---- finding ----
-        // an active live object by name, or by path "A/B" ("/A/B" from a root)
-        public static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (var g in Engine.objects)
-                    if (g.Live && g.transform.parent == null && g.objName == parts[0])
-                    {
-                        var t = g.transform.Find(parts[1]);
-                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                    }
-                return null;
-            }
-            return Engine.objects.FirstOrDefault(g => g.Live && g.activeInHierarchy && g.objName == name);
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.Live && g.activeInHierarchy && g.tag == tag).ToArray();
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input: one finger (or the mouse's left button) driven by Host.SetPointer;
-// a change shows in the next frame (Down/Up and the touch phases Began, Moved, Stationary, Ended).
+// a change shows in the next frame (the touch phases Began, Moved, Stationary, Ended).
 using System;
 
 namespace UnityEngine
@@ -9,9 +9,8 @@ namespace UnityEngine
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position, deltaPosition;
+        public Vector2 position;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public static class Input
@@ -26,15 +25,13 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => new Vector3(pos.x, pos.y, 0);
         public static bool GetMouseButton(int button) => button == 0 && down;
-        public static bool GetMouseButtonDown(int button) => button == 0 && down && !wasDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !down && wasDown;
 
         public static int touchCount => down || wasDown ? 1 : 0;
         public static Touch GetTouch(int index)
         {
             if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
             var phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : pos != lastPos ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { position = pos, deltaPosition = wasDown ? pos - lastPos : Vector2.zero, phase = phase, tapCount = 1 };
+            return new Touch { position = pos, phase = phase };
         }
         public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
     }

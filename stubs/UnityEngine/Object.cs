@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object and ScriptableObject: Unity's null rules (a destroyed object equals null
 // and is false), names, Instantiate with Unity's copy rules, Destroy (deferred to the frame's end or a delay),
-// DontDestroyOnLoad, FindObject(s)OfType.
+// DontDestroyOnLoad.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,7 +23,6 @@ namespace UnityEngine
             set { if (this is Component c) c.gameObject.objName = value; else objName = value; }
         }
         public int GetInstanceID() => id != 0 ? id : id = ++nextId;
-        public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object o) => o is Object x ? this == x : o == null && destroyed;
         public override int GetHashCode() => GetInstanceID();
 
@@ -35,31 +34,16 @@ namespace UnityEngine
         // ---- Destroy ----
         public static void Destroy(Object obj) => Destroy(obj, 0);
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             var go = obj as GameObject ?? (obj as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.keep = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
-        public static Object[] FindObjectsOfType(Type t) => Engine.objects.Where(g => g.Live && g.activeInHierarchy)
-            .SelectMany(g => g.comps.Where(c => t.IsInstanceOfType(c)).Cast<Object>()
-                .Prepend(g).Where(o => t.IsInstanceOfType(o))).ToArray();
 
         // ---- Instantiate ----
         public static Object Instantiate(Object original) => Clone(original, null, true, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Clone(original, parent, worldPositionStays, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, (position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, (position, rotation));
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
         static Object Clone(Object original, Transform parent, bool worldStays, (Vector3 p, Quaternion r)? pose)
         {

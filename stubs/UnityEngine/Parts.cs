@@ -56,17 +56,14 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; private set; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = lengthSamples / (float)frequency };
+            new AudioClip { name = name };
     }
 
     public class TextAsset : Object
     {
         public string text { get; private set; }
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
-        public override string ToString() => text;
     }
 
     // ---------------- components ----------------
@@ -95,11 +92,6 @@ namespace UnityEngine
         {
             get { Instance(); return sharedMaterial; }
             set { sharedMaterial = value; instanced = true; }
-        }
-        public Material[] materials
-        {
-            get { Instance(); return sharedMaterials; }
-            set { sharedMaterials = value; instanced = true; }
         }
         void Instance()
         {
@@ -136,26 +128,19 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public float duration { get => ps.duration; set => ps.duration = value; }
-            public bool loop { get => ps.loop; set => ps.loop = value; }
-            public MinMaxCurve startLifetime { get => ps.lifetime; set => ps.lifetime = value; }
             public MinMaxCurve startRotation { get => ps.rotation; set => ps.rotation = value; }
             public MinMaxGradient startColor { get => ps.color; set => ps.color = value; }
         }
 
-        float duration = 5;
-        bool loop = true, playing, paused;
         MinMaxCurve lifetime = 5, rotation;
         MinMaxGradient color = Color.white;
 
         public MainModule main => new MainModule(this);
         [Obsolete("startLifetime property is deprecated. Use main.startLifetime instead.")]
         public float startLifetime { get => lifetime.constant; set => lifetime = value; }
-        public bool isPlaying => playing && !paused;
 
-        public void Play() { playing = true; paused = false; }
-        public void Pause() { if (playing) paused = true; }
-        public void Stop() { playing = paused = false; }
+        public void Play() { }
+        public void Stop() { }
         public void Clear() { }   // no particle is simulated, so none is left to remove
     }
 
@@ -163,17 +148,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute;
-        bool playing; float endTime;
-
-        /// <summary>True from Play until Stop, Pause or the clip's end (never ends when looping).</summary>
-        public bool isPlaying => playing && (loop || Time.time < endTime);
+        public bool mute;
 
         public void Play()
         {
             if (!CanPlay() || clip == null) return;
-            playing = true;
-            endTime = Time.time + clip.length / Math.Max(Math.Abs(pitch), 0.01f);
             Sound(clip);
         }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1);
@@ -182,8 +161,8 @@ namespace UnityEngine
             if (clip == null) { Debug.LogWarning("PlayOneShot was called with a null AudioClip."); return; }
             if (CanPlay()) Sound(clip);
         }
-        public void Stop() => playing = false;
-        public void Pause() => playing = false;
+        public void Stop() { }
+        public void Pause() { }
 
         bool CanPlay()
         {
@@ -194,13 +173,12 @@ namespace UnityEngine
         void Sound(AudioClip c) { if (!mute) Host.Device("audio", c.name); }
     }
 
-    public enum LightType { Spot, Directional, Point, Area, Disc }
+    public enum LightType { Directional, Point }
 
     public class Light : Behaviour
     {
         public LightType type = LightType.Point;
         public Color color = Color.white;
-        public float intensity = 1;
     }
 
     /// <summary>The root of a UI: marks where the UI starts (no drawing, no layout).</summary>
@@ -209,8 +187,7 @@ namespace UnityEngine
     /// <summary>The UI's Transform. No layout runs: anchoredPosition is the local position's x and y.</summary>
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 sizeDelta = new Vector2(100, 100);
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition
         {
             get => localPosition;
@@ -219,7 +196,7 @@ namespace UnityEngine
     }
 
     // ---------------- device and services ----------------
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow }
 
     /// <summary>A portrait phone.</summary>
     public static class Screen
@@ -240,7 +217,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string identifier => Host.Identifier;
-        public static string productName => Host.ProductName;
         public static SystemLanguage systemLanguage => Host.Language;
         public static int targetFrameRate = -1;
         public static void OpenURL(string url) => Host.Device("url", url);
@@ -250,16 +226,12 @@ namespace UnityEngine
     {
         static string Text(object message) => message == null ? "Null" : message.ToString();
         public static void Log(object message) => Host.Print(Text(message));
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Host.Print(Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Host.Print(Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
     }
 
     public static class Handheld
     {
-        public static void Vibrate() => Host.Device("haptic", "vibrate");
         /// <summary>Not Unity's: the stand-in's strength (light, medium, heavy) for the game's haptics plug-in.</summary>
         public static void Vibrate(string strength) => Host.Device("haptic", strength);
     }
@@ -276,25 +248,21 @@ namespace UnityEngine
     /// <summary>The scene's render settings; Host.Reset puts back the defaults.</summary>
     public static class RenderSettings
     {
-        public static bool fog;
         public static Color fogColor = new Color(0.5f, 0.5f, 0.5f);
-        internal static void Reset() { fog = false; fogColor = new Color(0.5f, 0.5f, 0.5f); }
+        internal static void Reset() { fogColor = new Color(0.5f, 0.5f, 0.5f); }
     }
 
-    /// <summary>Remote settings never arrive (no network); ForceUpdate raises Updated as a fetch would.</summary>
+    /// <summary>Remote settings never arrive (no network): Updated is never raised.</summary>
     public static class RemoteSettings
     {
         public delegate void UpdatedEventHandler();
         public static event UpdatedEventHandler Updated;
-        public static void ForceUpdate() => Updated?.Invoke();
         internal static void Reset() => Updated = null;
     }
 
     /// <summary>The platform's sign-in service with no signed-in player: reports fail, the board can't open.</summary>
     public static class Social
     {
-        class LocalUser : ILocalUser { public bool authenticated => false; }
-        public static ILocalUser localUser { get; } = new LocalUser();
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             Host.Device("leaderboard", "report " + score + " to " + board + " refused: not signed in");
@@ -316,16 +284,12 @@ namespace UnityEngine
     public sealed class CreateAssetMenu : Attribute
     {
         public string fileName, menuName;
-        public int order;
     }
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface ILocalUser
-    {
-        bool authenticated { get; }
-    }
+    public interface ILocalUser { }
 }
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics and Camera: colliders (box, sphere, capsule) in world space through the
+// Stand-in for Unity's physics and Camera: colliders (box, sphere) in world space through the
 // hierarchy's scale, Rigidbody (state only: objects move by their transforms), trigger messages, Raycast and
 // SphereCast with layer masks, LayerMask, and a perspective (or orthographic) camera over the 1080x1920 screen.
 using System.Collections.Generic;
@@ -9,11 +9,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic, useGravity = true;
-        public Vector3 velocity, angularVelocity;
-        public float mass = 1;
     }
 
-    // A world-space shape: a segment a-b with radius r (sphere, capsule) or an oriented box (c, q, h half sizes).
+    // A world-space shape: a segment a-b with radius r (sphere) or an oriented box (c, q, h half sizes).
     internal struct Shape
     {
         public bool box; public Vector3 a, b, c, h; public float r; public Quaternion q; public Vector3 min, max;
@@ -67,44 +65,22 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2;
-        public int direction = 1;   // 0 x, 1 y, 2 z
-        internal override Shape World()
-        {
-            var s = transform.lossyScale; var c = transform.TransformPoint(center);
-            float r = radius * (direction == 0 ? MaxAbs(s.y, s.z) : direction == 1 ? MaxAbs(s.x, s.z) : MaxAbs(s.x, s.y));
-            float half = Mathf.Max(0, height * Mathf.Abs(Collider.At(s, direction)) / 2 - r);
-            var w = transform.rotation * (direction == 0 ? Vector3.right : direction == 1 ? Vector3.up : Vector3.forward);
-            return Round(c - w * half, c + w * half, r);
-        }
-    }
-
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => System.Array.IndexOf(names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
+        public const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer;
         internal static readonly List<Collider> colliders = new List<Collider>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
@@ -205,8 +181,6 @@ namespace UnityEngine
         // ---- queries: the nearest collider on the layers of the mask; one the ray starts inside of is not hit ----
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
             Cast(ray.origin, 0, ray.direction, out hit, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(origin, 0, direction, out hit, maxDistance, layerMask);
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
             Cast(origin, radius, direction, out hit, maxDistance, layerMask);
 
@@ -219,7 +193,7 @@ namespace UnityEngine
                 if (!Active(c) || (mask & 1 << c.go.layer) == 0) continue;
                 var s = c.World();
                 float t = s.box ? BoxEntry(s, o, dir, radius) : RoundEntry(s, o, dir, radius, Mathf.Min(max, 1e6f));
-                if (t >= 0 && t <= max && t < best) { best = t; hit = new RaycastHit { collider = c, distance = t, point = o + dir * t }; }
+                if (t >= 0 && t <= max && t < best) { best = t; hit = new RaycastHit { collider = c, point = o + dir * t }; }
             }
             return hit.collider != null;
         }
@@ -252,7 +226,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5;
+        public float fieldOfView = 60, nearClipPlane = 0.3f, orthographicSize = 5;
         public bool orthographic;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
 
@@ -260,8 +234,6 @@ namespace UnityEngine
         public static Camera main => Engine.objects.Where(g => g.Live && g.activeInHierarchy && g.tag == "MainCamera")
             .SelectMany(g => g.comps.OfType<Camera>()).FirstOrDefault(c => c.enabled && !c.destroyed);
         public float aspect => Screen.width / (float)Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         float Tan => (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         // the camera-space point at depth z (along forward) under screen point p
@@ -277,13 +249,6 @@ namespace UnityEngine
         {
             var o = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
             return new Ray(o, orthographic ? transform.forward : o - transform.position);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            var l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
-            float sx = orthographic ? orthographicSize * aspect : Tan * aspect * l.z;
-            float sy = orthographic ? orthographicSize : Tan * l.z;
-            return new Vector3((l.x / sx + 1) / 2 * Screen.width, (l.y / sy + 1) / 2 * Screen.height, l.z);
         }
     }
 }

@@ -30,14 +30,11 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) => Data.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static bool HasKey(string key) => Data.ContainsKey(key);
         public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
         public static void Save() => File.WriteAllText(Host.PrefsFile, JsonSerializer.Serialize(Data.ToDictionary(p => p.Key,
             p => p.Value is int ? new Dictionary<string, object> { ["i"] = p.Value } : p.Value is float ? new Dictionary<string, object> { ["f"] = p.Value } : new Dictionary<string, object> { ["s"] = p.Value })));
     }

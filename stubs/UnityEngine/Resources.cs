@@ -13,6 +13,5 @@ namespace UnityEngine
             var file = Directory.Exists(dir) ? Directory.GetFiles(dir).Where(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path) && !f.EndsWith(".meta")).OrderBy(f => f).FirstOrDefault() : null;
             return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.UI (uGUI): the state of Text, Image, Button, Toggle, Slider, InputField, Dropdown
 // and Outline. Nothing is laid out or drawn; the host reads texts and presses buttons and toggles.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -18,7 +17,6 @@ namespace UnityEngine.UI
     {
         string m_Text = "";
         public string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
@@ -53,36 +51,15 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
-    {
-        public float minValue, maxValue = 1;
-        float m_Value;
-        public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, minValue, maxValue); }
-    }
+    public class Slider : Selectable { }
 
-    public class InputField : Selectable
-    {
-        string m_Text = "";
-        public string text { get => m_Text; set => m_Text = value ?? ""; }
-    }
+    public class InputField : Selectable { }
 
-    public class Dropdown : Selectable
-    {
-        [Serializable]
-        public class OptionData
-        {
-            public string text;
-            public OptionData(string text) { this.text = text; }
-        }
-        public List<OptionData> options = new List<OptionData>();
-        int m_Value;
-        public int value { get => m_Value; set => m_Value = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1)); }
-    }
+    public class Dropdown : Selectable { }
 
     public class Shadow : UIBehaviour
     {
         public Color effectColor = new Color(0, 0, 0, 0.5f);
-        public Vector2 effectDistance = new Vector2(1, -1);
     }
 
     public class Outline : Shadow { }
