@@ -63,7 +63,6 @@ public static partial class Scene
         mapCamera.thisCamera = cam;
 
         mapLight = Add<Light>("MapLight");
-        mapLight.type = LightType.Directional;
         mapLight.transform.localEulerAngles = new Vector3(50, -30, 0);
         mapLight.gameObject.SetActive(false);
 
@@ -94,7 +93,6 @@ public static partial class Scene
 
         // The map's own UI: the level title while it is the main menu, and the home button.
         var canvas = Obj("MapCanvas", root.transform);
-        canvas.AddComponent<Canvas>();
         mapScreen.MapScreen_MainMenuObj = Obj("MapMainMenu", canvas.transform);
         mapScreen.CurrentLevelText = MapLabel("CurrentLevelText", mapScreen.MapScreen_MainMenuObj.transform, null, new Vector3(0, 700, 0));
         mapScreen.MapScreen_HomeBtnObj = MapBtn("MapHomeBtn", canvas.transform, mapScreen.BackBtnClick, "HOME", new Vector3(-420, 820, 0));
@@ -152,7 +150,6 @@ public static partial class Scene
     static void BuildSkinScreen()
     {
         var go = Obj("SkinScreen");
-        go.AddComponent<Canvas>();
         skinScreen = go.AddComponent<SkinScreen>();
         MapLabel("SkinTitle", go.transform, "TOWERS", new Vector3(0, 780, 0));
         skinScreen.LeftBtnObj = MapBtn("TowerLeftBtn", go.transform, skinScreen.LeftBtn, null, new Vector3(-400, 0, 0));

@@ -35,11 +35,9 @@ public static partial class Scene
     static void BuildUI()
     {
         uiRoot = Obj("UI");
-        uiRoot.AddComponent<Canvas>();
         Add<EventSystem>("EventSystem", uiRoot.transform);  // the scene's event system (EventSystem.current)
         // The canvas holds the HUD and the menu; the characters and tower skins screens hide it while they show.
         uiCanvas = Obj("Canvas", uiRoot.transform);
-        uiCanvas.AddComponent<Canvas>();
         BuildHUD(uiCanvas.transform);
         BuildMenu(uiCanvas.transform);
         BuildSpecialPack(uiRoot.transform);

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's parts that only hold state (nothing is drawn or heard): Shader, Material, Mesh,
 // MeshFilter, Renderer (+ MeshRenderer, TrailRenderer, ParticleSystemRenderer), ParticleSystem, AudioClip,
-// AudioSource, Light, Canvas, RectTransform, TextAsset; and the device and services: Screen, Application, Debug,
+// AudioSource, Light, RectTransform, TextAsset; and the device and services: Screen, Application, Debug,
 // Handheld, QualitySettings, RenderSettings, RemoteSettings, Social; the inspector attributes.
 // Device and service lines go out through Host.Device, log lines through Host.Print.
 using System;
@@ -173,16 +173,10 @@ namespace UnityEngine
         void Sound(AudioClip c) { if (!mute) Host.Device("audio", c.name); }
     }
 
-    public enum LightType { Directional, Point }
-
     public class Light : Behaviour
     {
-        public LightType type = LightType.Point;
         public Color color = Color.white;
     }
-
-    /// <summary>The root of a UI: marks where the UI starts (no drawing, no layout).</summary>
-    public sealed class Canvas : Behaviour { }
 
     /// <summary>The UI's Transform. No layout runs: anchoredPosition is the local position's x and y.</summary>
     public class RectTransform : Transform
