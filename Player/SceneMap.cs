@@ -94,8 +94,8 @@ public static partial class Scene
         // The map's own UI: the level title while it is the main menu, and the home button.
         var canvas = Obj("MapCanvas", root.transform);
         mapScreen.MapScreen_MainMenuObj = Obj("MapMainMenu", canvas.transform);
-        mapScreen.CurrentLevelText = MapLabel("CurrentLevelText", mapScreen.MapScreen_MainMenuObj.transform, null, new Vector3(0, 700, 0));
-        mapScreen.MapScreen_HomeBtnObj = MapBtn("MapHomeBtn", canvas.transform, mapScreen.BackBtnClick, "HOME", new Vector3(-420, 820, 0));
+        mapScreen.CurrentLevelText = Label("CurrentLevelText", mapScreen.MapScreen_MainMenuObj.transform, pos: new Vector3(0, 700, 0));
+        mapScreen.MapScreen_HomeBtnObj = Btn("MapHomeBtn", canvas.transform, mapScreen.BackBtnClick, "HOME").gameObject;
         mapScreen.MapScreen_HomeBtnObj.SetActive(false);
     }
 
@@ -151,10 +151,10 @@ public static partial class Scene
     {
         var go = Obj("SkinScreen");
         skinScreen = go.AddComponent<SkinScreen>();
-        MapLabel("SkinTitle", go.transform, "TOWERS", new Vector3(0, 780, 0));
-        skinScreen.LeftBtnObj = MapBtn("TowerLeftBtn", go.transform, skinScreen.LeftBtn, null, new Vector3(-400, 0, 0));
-        skinScreen.RightBtnObj = MapBtn("TowerRightBtn", go.transform, skinScreen.RightBtn, null, new Vector3(400, 0, 0));
-        MapBtn("TowerBackBtn", go.transform, skinScreen.BackBtn, "BACK", new Vector3(0, -780, 0));
+        Label("SkinTitle", go.transform, "TOWERS", pos: new Vector3(0, 780, 0));
+        skinScreen.LeftBtnObj = Btn("TowerLeftBtn", go.transform, skinScreen.LeftBtn).gameObject;
+        skinScreen.RightBtnObj = Btn("TowerRightBtn", go.transform, skinScreen.RightBtn).gameObject;
+        Btn("TowerBackBtn", go.transform, skinScreen.BackBtn, "BACK");
         // The world's rings and tank hide while the towers are browsed; the UI part sets CanvasObj
         // (the menu's canvas) and HudManager (the HUD's object).
         skinScreen.RingObj = ringsManager.gameObject;
@@ -195,14 +195,14 @@ public static partial class Scene
         screen.TotalGemText = MapNLabel("TotalGemText", ui.transform, null, new Vector3(380, 820, 0));
         screen.AchivementText = MapNLabel("AchivementText", ui.transform, null, new Vector3(0, -480, 0));
         screen.ExplainObj = MapNLabel("ExplainText", ui.transform, "NEWCHARACTER", new Vector3(0, -480, 0)).gameObject;
-        screen.Select = MapBtn("SelectBtn", ui.transform, screen.SelectBtnClick, "SELECT", new Vector3(0, -620, 0), true);
-        screen.Gem = MapBtn("GemUnlockBtn", ui.transform, screen.SelectBtnClick, null, new Vector3(0, -620, 0), true);
+        screen.Select = MapBtn("SelectBtn", ui.transform, screen.SelectBtnClick, "SELECT");
+        screen.Gem = MapBtn("GemUnlockBtn", ui.transform, screen.SelectBtnClick, null);
         screen.GemText = MapNLabel("GemText", screen.Gem.transform, null, Vector3.zero);
-        screen.Lock = MapBtn("LockBtn", ui.transform, screen.SelectBtnClick, "LOCKED", new Vector3(0, -620, 0), true);
-        screen.SpecialPackage = MapBtn("PackUnlockBtn", ui.transform, screen.SelectBtnClick, "SPECIALPACK_UNLOCK", new Vector3(0, -620, 0), true);
-        screen.WatchVideoObj = MapBtn("VideoUnlockBtn", ui.transform, screen.SelectBtnClick, "WATCHVIDEO", new Vector3(0, -620, 0), true);
-        screen.CrossPromoBtnObj = MapBtn("PromoUnlockBtn", ui.transform, screen.SelectBtnClick, "PLAYNOW", new Vector3(0, -620, 0), true);
-        MapBtn("CharBackBtn", ui.transform, screen.BackBtn, "BACK", new Vector3(-420, 820, 0), true);
+        screen.Lock = MapBtn("LockBtn", ui.transform, screen.SelectBtnClick, "LOCKED");
+        screen.SpecialPackage = MapBtn("PackUnlockBtn", ui.transform, screen.SelectBtnClick, "SPECIALPACK_UNLOCK");
+        screen.WatchVideoObj = MapBtn("VideoUnlockBtn", ui.transform, screen.SelectBtnClick, "WATCHVIDEO");
+        screen.CrossPromoBtnObj = MapBtn("PromoUnlockBtn", ui.transform, screen.SelectBtnClick, "PLAYNOW");
+        MapBtn("CharBackBtn", ui.transform, screen.BackBtn, "BACK");
         foreach (var o in new[] { screen.Select, screen.Gem, screen.Lock, screen.SpecialPackage, screen.WatchVideoObj, screen.CrossPromoBtnObj, screen.ExplainObj, screen.AchivementText.gameObject })
             o.SetActive(false);
         screen.AchivementTextKeysArray = (string[])AchievementKeys.Clone();
@@ -241,14 +241,6 @@ public static partial class Scene
         return r;
     }
 
-    // A Text, translated by LocalizedText when a key is given.
-    static Text MapLabel(string name, Transform parent, string key, Vector3 pos)
-    {
-        var text = Add<Text>(name, parent, pos);
-        if (key != null) text.gameObject.AddComponent<LocalizedText>().key = key;
-        return text;
-    }
-
     // An NGUI label, translated by LocalizedText when a key is given.
     static UILabel MapNLabel(string name, Transform parent, string key, Vector3 pos)
     {
@@ -257,17 +249,11 @@ public static partial class Scene
         return label;
     }
 
-    // A button wired to its handler, as the scene's OnClick was, with an optional translated label.
-    static GameObject MapBtn(string name, Transform parent, UnityAction onClick, string key, Vector3 pos, bool ngui = false)
+    // A button wired to its handler, as the scene's OnClick was, with an NGUI label translated by key.
+    static GameObject MapBtn(string name, Transform parent, UnityAction onClick, string key)
     {
-        var go = Obj(name, parent, pos);
-        go.AddComponent<Image>();
-        go.AddComponent<Button>().onClick.AddListener(onClick);
-        if (key != null)
-        {
-            if (ngui) MapNLabel("Label", go.transform, key, Vector3.zero);
-            else MapLabel("Label", go.transform, key, Vector3.zero);
-        }
-        return go;
+        var button = Btn(name, parent, onClick);
+        if (key != null) MapNLabel("Label", button.transform, key, Vector3.zero);
+        return button.gameObject;
     }
 }
