@@ -32,9 +32,9 @@ public static partial class Scene
         (LockBased.AchievementBased, 0, 7, 10),     // 10 near misses
         (LockBased.AchievementBased, 0, 8, 5),      // destroyed 5 times
         (LockBased.AchievementBased, 0, 4, 3),      // 3 days in a row
-        (LockBased.AchievementBased, 0, 10, 3),     // 3 revives
+        (LockBased.SpecialPackage, 0, 0, 0),        // Rendeer, which the special pack unlocks
         (LockBased.AchievementBased, 0, 12, 10),    // 10 levels completed
-        (LockBased.SpecialPackage, 0, 0, 0),
+        (LockBased.AchievementBased, 0, 10, 3),     // 3 revives
         (LockBased.WatchVideo, 0, 0, 0),
         (LockBased.CrossPromo, 0, 1, 0),
         (LockBased.GemOrAchievement, 300, 6, 15),

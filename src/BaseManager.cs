@@ -72,6 +72,7 @@ public class BaseManager : MonoBehaviour
     /// <summary>
     /// Puts the current sub level's gem or chest on the tower being built, one piece height above
     /// its last piece, so it sinks with the tower and reaches the balls when the last piece goes.
+    /// Every tower that StackManager builds calls it, the first of a sub level and each rebuild.
     /// </summary>
     public void AssignParent(Transform _stack)
     {
@@ -80,6 +81,10 @@ public class BaseManager : MonoBehaviour
             return;
 
         Gem reward = GemList[current];
+        // A rebuilt tower: ClearStack has just destroyed the old tower's children, this reward with
+        // them, so the new tower carries a copy of it.
+        if (reward.transform.parent == _stack)
+            reward = GemList[current] = Instantiate(reward);
         reward.transform.SetParent(_stack, false);
         reward.transform.localPosition = new Vector3(0f, pieceHeight * LevelManager.instance.HitValuesArray[current], 0f);
         reward.transform.localRotation = Quaternion.identity;

@@ -154,6 +154,7 @@ public class MapScreen : MonoBehaviour
                 pos.z = RepositionedWorldsArray[i - 1].transform.localPosition.z + RepositionedWorldsArray[i].GetComponent<MapScreen_World>().myDifferenceInZ;
             }
             RepositionedWorldsArray[i].transform.localPosition = pos;
+            RepositionedWorldsArray[i].myNumber = i;
             // SetTheme has to follow the move because it numbers each base from LevelThemeNumber.
             RepositionedWorldsArray[i].SetTheme(_currentLevelNumber);
         }

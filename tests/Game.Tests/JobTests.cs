@@ -254,7 +254,7 @@ public class JobTests : GameTest
         Assert.True(OnScreen("Popup/CrossPromoPanel/CrossPromo"));
         Run("press CrossPromoPlay");
         Assert.Equal(1, Pref("Unlock_Cannon_Bee"));
-        Run("press CrossPromoClose", "wait 0.1", "center 8", "press PackUnlockBtn");   // the special pack
+        Run("press CrossPromoClose", "wait 0.1", "center 6", "press PackUnlockBtn");   // the special pack
         Assert.True(OnScreen("SpecialPack"));
         Run("press CloseSpecialPack", "center 1", "press SelectBtn", "wait 0.5");
         Assert.Equal("Pony", PlayerPrefs.GetString("SelectedCannon"));
@@ -281,6 +281,10 @@ public class JobTests : GameTest
         Assert.False(SkinScreen.instance.gameObject.activeSelf);
         Assert.True(Menu.instance.gameObject.activeSelf);
         Assert.Equal(LevelManager.instance.HitValuesArray[0], StackManager.instance.stackList.Count);
+        Play();   // the rebuilt tower still carries the sub-level's gem
+        KnockDownTower();
+        Shoot(BaseManager.instance.GemList[0]);
+        Assert.Equal(1, Pref("Gem"));
     }
 
     static string Shape() => StackManager.instance.stackList[0].GetComponent<StackElement>().CurrentActiveChild.name;
@@ -312,6 +316,18 @@ public class JobTests : GameTest
         Assert.Contains("[ads] premium: no more interstitials or banner", Lines);
         Run("press OkBtnPurchase");
         Assert.False(OnScreen("Popup"));
+        int pack = Array.FindIndex(CannonSelectionScreen.instance.CannonElementsArray, e => e.currentObj.lockBase == UnlockValues.LockBased.SpecialPackage);
+        Run("press SkinsBtn", "wait 0.5", "center " + pack);   // the skin behind the pack's lock is open now
+        Assert.True(OnScreen("SelectBtn") && !OnScreen("PackUnlockBtn"));
+
+        Run("press CharBackBtn", "wait 0.5");   // remove ads, paid: premium again, and Rendeer
+        PlayerPrefs.SetInt("Unlock_Cannon_Rendeer", 0);
+        int mark = Lines.Count;
+        VoodooSauce.PayNextPurchase = true;
+        Run("press CartBtn", "press RemoveAdsOffer");
+        Assert.Equal(new[] { "[ads] premium: no more interstitials or banner" }, Device("ads", mark));
+        Assert.Equal(1, Pref("Unlock_Cannon_Rendeer"));
+        Assert.True(OnScreen("Popup/PurchaseSuccess"));
     }
 
     [Fact]

@@ -232,7 +232,7 @@ public class ScreenRuleTests : GameTest
 
         // Levels are strict (value 3 opens from level 4), the counters are not.
         foreach (var (name, key, shut, open) in new[] { ("Whale", "CurrentLevel", 3, 4), ("Penguin", "CurrentLevel", 10, 11),
-            ("Octopus", "NearMissCounter", 9, 10), ("Pig", "GetDestroyedCounter", 4, 5), ("Seahorse", "PlayDaysInRow", 2, 3), ("Rendeer", "ReviveCounter", 2, 3) })
+            ("Octopus", "NearMissCounter", 9, 10), ("Pig", "GetDestroyedCounter", 4, 5), ("Seahorse", "PlayDaysInRow", 2, 3), ("Chick", "ReviveCounter", 2, 3) })
         {
             var e = Element(name);
             PlayerPrefs.SetInt(key, shut);
@@ -253,7 +253,7 @@ public class ScreenRuleTests : GameTest
         Assert.False(unicorn.CheckForUnlock());
         PlayerPrefs.SetInt("CurrentLevel", 16);
         Assert.True(unicorn.CheckForUnlock());
-        Assert.All(new[] { "Chick", "Frog", "Bee" }, n => Assert.False(Element(n).CheckForUnlock()));   // pack, video, promo
+        Assert.All(new[] { "Rendeer", "Frog", "Bee" }, n => Assert.False(Element(n).CheckForUnlock()));   // pack, video, promo
         var whale = Element("Whale");
         PlayerPrefs.SetInt("SelectedOnce_Whale", 0);
         whale.currentObj.AchvmentArrayNumber = 5;   // no such achievement
@@ -395,6 +395,18 @@ public class ScreenRuleTests : GameTest
         Assert.Equal(new[] { 3, 4, 5, 0, 1, 2 }, Order());
         Assert.Equal(new[] { -3, -2, -1, 0, 1, 2 }, Themes());
         Assert.Equal(Z()[1] + 56, Z()[0]);
+
+        PlayerPrefs.SetInt("CurrentLevel", 36);   // the current world is the last: dragging crosses the wrap
+        Reload();
+        ms = MapScreen.instance;
+        Run("wait 1", "drag 540 1700 540 200 0.5", "drag 540 1700 540 200 0.5", "drag 540 1700 540 200 0.5");
+        Assert.Equal(new[] { 3, 4, 5, 0, 1, 2 }, Order());
+        Assert.Equal(new[] { 3, 4, 5, 6, 7, 8 }, Themes());
+        Assert.True(ms.currentMap == ms.AllWorldsArray[0]);
+        Run("drag 540 200 540 1700 0.5", "drag 540 200 540 1700 0.5", "drag 540 200 540 1700 0.5", "drag 540 200 540 1700 0.5");
+        Assert.Equal(new[] { 2, 3, 4, 5, 0, 1 }, Order());
+        Assert.Equal(new[] { 2, 3, 4, 5, 6, 7 }, Themes());
+        Assert.True(ms.currentMap == ms.AllWorldsArray[5]);
     }
 
     [Fact]
