@@ -75,6 +75,9 @@ public static class Commands
         return p;
     }
 
+    // Active, and not shrunk to nothing (a scale of zero, its own or a parent's).
+    static bool OnScreen(GameObject go) => go.activeInHierarchy && go.transform.lossyScale.x != 0 && go.transform.lossyScale.y != 0;
+
     static bool EndsIn(string path, string name) => path == name || path.EndsWith("/" + name);
 
     // Presses the button (Button and/or EventTrigger) whose path ends in name, if it is on screen, then runs a frame.
@@ -86,10 +89,15 @@ public static class Commands
             var button = go.GetComponent<Button>();
             var trigger = go.GetComponent<EventTrigger>();
             if ((button == null && trigger == null) || !EndsIn(PathOf(go), name)) continue;
-            if (!go.activeInHierarchy || (button != null && !button.IsInteractable())) { hidden = hidden ?? go; continue; }
-            if (button != null) button.onClick.Invoke();
-            if (trigger != null)
-                foreach (var entry in trigger.triggers.ToList()) entry.callback.Invoke(new BaseEventData(EventSystem.current));
+            if (!OnScreen(go) || (button != null && !button.IsInteractable())) { hidden = hidden ?? go; continue; }
+            // As Unity's event system does, a handler's exception is printed and the game goes on.
+            try { if (button != null) button.onClick.Invoke(); } catch (Exception e) { Host.Report(e); }
+            try
+            {
+                if (trigger != null)
+                    foreach (var entry in trigger.triggers.ToList()) entry.callback.Invoke(new BaseEventData(EventSystem.current));
+            }
+            catch (Exception e) { Host.Report(e); }
             Host.Frame();
             return;
         }
@@ -112,7 +120,7 @@ public static class Commands
     {
         foreach (var go in Host.LiveObjects())
         {
-            if (!go.activeInHierarchy) continue;
+            if (!OnScreen(go)) continue;
             foreach (var t in go.GetComponents<Text>()) if (t.enabled) Line(go, t.text);
             foreach (var l in go.GetComponents<UILabel>()) if (l.enabled) Line(go, l.text);
         }

@@ -1,7 +1,9 @@
 // The start: what Unity's player does for the game, headless. Boots the scene (Boot) and then runs the commands
 // typed on standard input (Commands) until quit or end of input. Options: --prefs FILE (the PlayerPrefs file, so a
-// second start remembers), --language NAME (the device language, a SystemLanguage name).
+// second start remembers), --language NAME (the device language, a SystemLanguage name), --fps N (the device's frames
+// per second, 60 by default).
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text.Json;
 using UnityEngine;
@@ -15,9 +17,11 @@ public static class Program
         {
             if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
             else if (args[i] == "--language" && i + 1 < args.Length) language = args[++i];
+            else if (args[i] == "--fps" && i + 1 < args.Length && float.TryParse(args[++i], NumberStyles.Float, CultureInfo.InvariantCulture, out float fps) && fps > 0)
+                Host.FrameTime = 1 / fps;
             else
             {
-                Console.Error.WriteLine("usage: Player [--prefs FILE] [--language NAME]");
+                Console.Error.WriteLine("usage: Player [--prefs FILE] [--language NAME] [--fps N]");
                 return 2;
             }
         }

@@ -94,7 +94,7 @@ public static partial class Scene
     static Button SkinsButton(string name, Transform parent)
     {
         var b = Btn(name, parent, menu.BallSkinBtn, "CHARACTERS");
-        Img("ExclamationMark", b.transform, false);
+        Label("Label", Img("ExclamationMark", b.transform, false).transform, text: "!");   // a placeholder, so that show lists it
         return b;
     }
 

@@ -20,7 +20,7 @@ namespace UnityEngine
         public static void Device(string tag, string what) => Print("[" + tag + "] " + what);
 
         // A script exception: printed with its stack and kept in Errors; the frame goes on.
-        internal static void Report(Exception e)
+        public static void Report(Exception e)
         {
             if (e is System.Reflection.TargetInvocationException t && t.InnerException != null) e = t.InnerException;
             string s = e.ToString();
