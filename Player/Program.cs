@@ -40,7 +40,6 @@ public static class Program
         using (var settings = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ProjectSettings.json"))))
         {
             Host.Identifier = settings.RootElement.GetProperty("identifier").GetString();
-            Host.ProductName = settings.RootElement.GetProperty("productName").GetString();
         }
         Host.PrefsFile = prefsFile;
         if (!Enum.TryParse(language, true, out SystemLanguage lang) || !Enum.IsDefined(typeof(SystemLanguage), lang))

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Vibrates the device at three strengths while the Haptic setting (PlayerPrefs, default on) is on.
+/// Vibrates the device on each of its three triggers while the Haptic setting (PlayerPrefs, default on) is on.
 /// </summary>
 public class CustomHaptic : MonoBehaviour
 {
@@ -15,22 +15,22 @@ public class CustomHaptic : MonoBehaviour
 
     public void Trigger_Light()
     {
-        Vibrate("light");
+        Vibrate();
     }
 
     public void Trigger_Medium()
     {
-        Vibrate("medium");
+        Vibrate();
     }
 
     public void Trigger_Heavy()
     {
-        Vibrate("heavy");
+        Vibrate();
     }
 
-    void Vibrate(string _strength)
+    void Vibrate()
     {
         if (PlayerPrefs.GetInt("Haptic", 1) == 1)
-            Handheld.Vibrate(_strength);
+            Handheld.Vibrate();
     }
 }

@@ -63,12 +63,9 @@ namespace DG.Tweening
             if (speedBased) duration = duration > 0 ? distance / duration : 0f;
         }
 
-        /// <summary>Sets the end value, removes the tween, then runs OnComplete. Endless tweens
-        /// cannot complete (as DOTween's Complete).</summary>
+        /// <summary>Sets the end value, removes the tween, then runs OnComplete.</summary>
         internal void Finish()
         {
-            if (loops < 0) return;
-            Startup();
             apply(Eased(loopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f));
             DOTween.Remove(this);
             onComplete?.Invoke();
@@ -117,8 +114,8 @@ namespace DG.Tweening
             tweens.Remove(tween);
         }
 
-        /// <summary>Kills the tweens whose id or target is <paramref name="targetOrId"/>; with
-        /// complete, each is first sent to its end and its OnComplete runs. Returns how many.</summary>
+        /// <summary>Kills the tweens whose id or target is <paramref name="targetOrId"/>, where they
+        /// stand (the scripts pass complete false or leave it out). Returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             if (targetOrId == null) return 0;
@@ -127,7 +124,6 @@ namespace DG.Tweening
             {
                 if (t.killed || !(Equals(t.id, targetOrId) || ReferenceEquals(t.target, targetOrId))) continue;
                 count++;
-                if (complete && !t.TargetGone) t.Finish();
                 Remove(t);
             }
             return count;

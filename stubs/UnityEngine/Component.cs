@@ -35,12 +35,12 @@ namespace UnityEngine
         internal System.Reflection.MethodInfo update, lateUpdate;
 
         // ---- Invoke: by method name (private ones too), on the game clock; runs while disabled, not once destroyed ----
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, 0);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.mb, this) && i.name == methodName);
         public bool IsInvoking(string methodName) => Engine.invokes.Any(i => ReferenceEquals(i.mb, this) && i.name == methodName);
 
         // ---- coroutines: stopped when the object is deactivated or destroyed ----
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine);
         public void StopAllCoroutines() { foreach (var c in Engine.routines) if (ReferenceEquals(c.owner, this)) c.done = true; }
 
         public static void print(object message) => Host.Print(message == null ? "Null" : message.ToString());
@@ -49,7 +49,7 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
-        internal MonoBehaviour owner; internal IEnumerator routine; internal string method;
+        internal MonoBehaviour owner; internal IEnumerator routine;
         internal object wait; internal double until; internal int frame; internal bool done;
     }
     public sealed class WaitForSeconds : YieldInstruction

@@ -40,7 +40,7 @@ namespace UnityEngine
         static bool loading, inFrame, loadPending;
         const double Eps = 1e-4;
 
-        internal class Invocation { public MonoBehaviour mb; public string name; public MethodInfo m; public double at; public float repeat; }
+        internal class Invocation { public MonoBehaviour mb; public string name; public MethodInfo m; public double at; }
 
         // ---- messages ----
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -125,21 +125,21 @@ namespace UnityEngine
         }
 
         // ---- invokes and coroutines ----
-        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string name, float time)
         {
             var m = FindMethod(mb.GetType(), name);
             if (m == null) { Host.Print("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called."); return; }
-            invokes.Add(new Invocation { mb = mb, name = name, m = m, at = Time.now + time, repeat = repeat });
+            invokes.Add(new Invocation { mb = mb, name = name, m = m, at = Time.now + time });
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e, string method)
+        internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e)
         {
             if (!mb.go.activeInHierarchy)
             {
                 Host.Print("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = mb, routine = e, method = method };
+            var c = new Coroutine { owner = mb, routine = e };
             routines.Add(c);
             Step(c);
             return c;
@@ -151,17 +151,11 @@ namespace UnityEngine
             var y = c.routine.Current;
             c.frame = Time.frameCount; c.wait = y;
             if (y is WaitForSeconds w) c.until = Time.now + w.seconds;
-            else if (y is IEnumerator n) c.wait = c.owner.StartCoroutine(n);
         }
         static bool Ready(Coroutine c, bool endOfFrame)
         {
             if (endOfFrame || c.frame >= Time.frameCount) return false;
-            return c.wait switch
-            {
-                WaitForSeconds _ => Time.now >= c.until - Eps,
-                Coroutine n => n.done,
-                _ => true,
-            };
+            return !(c.wait is WaitForSeconds) || Time.now >= c.until - Eps;
         }
         static void RunRoutines(bool endOfFrame)
         {
@@ -189,7 +183,7 @@ namespace UnityEngine
             {
                 if (!invokes.Contains(i)) continue;   // cancelled meanwhile
                 if (i.mb.destroyed) { invokes.Remove(i); continue; }
-                if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 Call(i.mb, i.m);
             }
             RunRoutines(false);
@@ -215,7 +209,7 @@ namespace UnityEngine
                     if (!mb.started && mb.onEnabled && !mb.destroyed)
                     {
                         mb.started = true;
-                        if (Message(mb, "Start") is IEnumerator e) mb.StartCoroutine(e);
+                        Message(mb, "Start");
                     }
             }
         }

@@ -11,7 +11,7 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         public static readonly List<string> Errors = new List<string>();
         public static string PrefsFile = "playerprefs.json";
-        public static string Identifier = "com.company.game", ProductName = "Game";
+        public static string Identifier = "com.company.game";
         public static SystemLanguage Language = SystemLanguage.English;
         public static float FrameTime = 1 / 60f;
         internal static Action sceneBuild;

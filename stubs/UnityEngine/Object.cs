@@ -42,10 +42,10 @@ namespace UnityEngine
 
 
         // ---- Instantiate ----
-        public static Object Instantiate(Object original) => Clone(original, null, true, null);
+        public static Object Instantiate(Object original) => Clone(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
-        static Object Clone(Object original, Transform parent, bool worldStays, (Vector3 p, Quaternion r)? pose)
+        static Object Clone(Object original)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -66,9 +66,7 @@ namespace UnityEngine
             foreach (var (from, to) in pairs) CopyFields(from, to, map);
             root.objName = src.objName + "(Clone)";
             var t = root.transform;
-            if (parent != null) t.SetParentRaw(parent, false);
-            if (pose != null) { t.position = pose.Value.p; t.rotation = pose.Value.r; }
-            else if (worldStays) { t.position = src.transform.position; t.rotation = src.transform.rotation; }
+            t.position = src.transform.position; t.rotation = src.transform.rotation;
             // 3. the copy is live: Awake and OnEnable at once (Start before its first Update)
             foreach (var x in Engine.Hierarchy(t)) Engine.RefreshObject(x.gameObject);
             return (Object)map[original];

@@ -148,7 +148,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool mute;
 
         public void Play()
         {
@@ -170,7 +169,7 @@ namespace UnityEngine
             Debug.LogWarning("Can not play a disabled audio source");
             return false;
         }
-        void Sound(AudioClip c) { if (!mute) Host.Device("audio", c.name); }
+        void Sound(AudioClip c) => Host.Device("audio", c.name);
     }
 
     public class Light : Behaviour
@@ -226,8 +225,7 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        /// <summary>Not Unity's: the stand-in's strength (light, medium, heavy) for the game's haptics plug-in.</summary>
-        public static void Vibrate(string strength) => Host.Device("haptic", strength);
+        public static void Vibrate() => Host.Device("haptic", "vibrate");
     }
 
     public static class QualitySettings

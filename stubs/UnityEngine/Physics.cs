@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics and Camera: colliders (box, sphere) in world space through the
 // hierarchy's scale, Rigidbody (state only: objects move by their transforms), trigger messages, Raycast and
-// SphereCast with layer masks, LayerMask, and a perspective (or orthographic) camera over the 1080x1920 screen.
+// SphereCast with layer masks, LayerMask, and a perspective camera over the 1080x1920 screen.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -88,7 +88,7 @@ namespace UnityEngine
         internal static void Reset() { colliders.Clear(); touching.Clear(); }
 
         // Each frame: OnTriggerEnter on both sides for each pair that starts to overlap (one of them carrying a
-        // rigidbody), OnTriggerExit when it stops. No forces: there is no collision response.
+        // rigidbody). No forces: there is no collision response.
         internal static void Step()
         {
             colliders.RemoveAll(c => c.destroyed);
@@ -107,11 +107,8 @@ namespace UnityEngine
                     if (now.Add(key) && !touching.Contains(key)) enter.Add(key);
                 }
             }
-            var live = new HashSet<Collider>(act);
-            var exit = touching.Where(k => !now.Contains(k) && live.Contains(k.Item1) && live.Contains(k.Item2)).ToList();
             touching = now;
             foreach (var (a, b) in enter) { Send(a, "OnTriggerEnter", b); Send(b, "OnTriggerEnter", a); }
-            foreach (var (a, b) in exit) { Send(a, "OnTriggerExit", b); Send(b, "OnTriggerExit", a); }
         }
 
         // to the collider's scripts, and to the rigidbody's when it sits on another object (disabled scripts too, as Unity)
@@ -226,8 +223,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = 0.3f, orthographicSize = 5;
-        public bool orthographic;
+        public float fieldOfView = 60, nearClipPlane = 0.3f;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
 
         // the first enabled camera tagged MainCamera
@@ -240,7 +236,6 @@ namespace UnityEngine
         Vector3 Local(Vector3 p, float z)
         {
             float x = p.x / Screen.width * 2 - 1, y = p.y / Screen.height * 2 - 1;
-            if (orthographic) return new Vector3(x * orthographicSize * aspect, y * orthographicSize, z);
             float th = Tan;
             return new Vector3(x * th * aspect * z, y * th * z, z);
         }
@@ -248,7 +243,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 p)
         {
             var o = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
-            return new Ray(o, orthographic ? transform.forward : o - transform.position);
+            return new Ray(o, o - transform.position);
         }
     }
 }

@@ -90,14 +90,7 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = FromTo(Vector3.up, value); }
-        static Quaternion FromTo(Vector3 from, Vector3 to)
-        {
-            from = from.normalized; to = to.normalized;
-            var axis = Vector3.Cross(from, to);
-            if (axis.sqrMagnitude < 1e-10f) axis = Vector3.Dot(from, to) > 0 ? Vector3.up : Vector3.Cross(from, Mathf.Abs(from.x) < 0.9f ? Vector3.right : Vector3.up);
-            return Quaternion.AngleAxis((float)System.Math.Acos(Mathf.Clamp(Vector3.Dot(from, to), -1, 1)) * 180 / Mathf.PI, axis);
-        }
+        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) { World(); return wp + Apply(p); }
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));

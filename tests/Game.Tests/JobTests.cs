@@ -62,7 +62,7 @@ public class JobTests : GameTest
         Assert.False(OnScreen("Menu/SettingsPanel"));
         mark = Lines.Count;
         Run("press NextLevelBtn");
-        Assert.Equal(new[] { "[haptic] medium" }, Device("haptic", mark));
+        Assert.Equal(new[] { "[haptic] vibrate" }, Device("haptic", mark));
     }
 
     [Fact]
@@ -439,17 +439,7 @@ public class JobTests : GameTest
     [Fact]
     public void Job18_ThemesRocksPalettesLightFogRingMeshesShakeBlinkAndFps()
     {
-        Run("wait 1");
-        PlayerPrefs.SetInt("CurrentLevel", 7);
-        Run("press NextLevelBtn", "wait 0.5");   // level 8: the second world, chocolate
-        var tm = ThemeManager.instance;
-        Assert.True(tm.ChocolateThemeTerrain.activeSelf && tm.ChocolateWater.activeSelf);
-        Assert.False(tm.SeaTerrain.activeSelf || tm.SeaWater.activeSelf);
-        var rocks = All<RockParentElement>().Where(r => r.gameObject.activeInHierarchy).ToList();
-        Assert.NotEmpty(rocks);
-        Assert.All(rocks, r => Assert.True(r.ChocolateTheme.activeSelf && !r.SeaTheme.activeSelf));
-
-        Run("press PlayBtn", "wait 3");
+        Run("wait 1", "press PlayBtn", "wait 3");   // the worlds' themes and rocks: ThemeManager_EachWorldHasItsTerrainRockAndBalls
         var palette = ColorManager.instance.CurrentColorObj;
         var ca = All<ColorAssigner>().Single();
         Assert.Equal((Color)palette.BaseColor, ca.BaseMat.color);

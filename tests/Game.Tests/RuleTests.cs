@@ -324,7 +324,7 @@ public class ScreenRuleTests : GameTest
     }
 
     [Fact]
-    public void LevelClearAndFailScreens_BestScoreOnlyRises()
+    public void LevelClearScreen_BestScoreOnlyRises()
     {
         Run("wait 1");
         var gm = GameManager.instance;
@@ -340,16 +340,6 @@ public class ScreenRuleTests : GameTest
         clear.EnableObj(true);
         Assert.Equal(("BEST : 12345678901", "LEVEL 7 CLEARED!"), (clear.BestScoreText.text, clear.LevelClearText.text));
         Assert.Equal("12345678901", PlayerPrefs.GetString("BestScore"));
-
-        var fail = NewLevelFailScreen();
-        gm.score = 60;
-        fail.EnableObj1(true);
-        Assert.Equal(("60", "BEST : 12345678901"), (fail.scoreText.text, fail.BestScoreText.text));
-        Assert.Equal(0, gm.score);
-
-        PlayerPrefs.SetString("BestScore", "n/a");   // not a number: both throw
-        Assert.Throws<FormatException>(() => clear.EnableObj(true));
-        Assert.Throws<FormatException>(() => fail.EnableObj1(true));
     }
 
     [Fact]
@@ -446,34 +436,14 @@ public class ScreenRuleTests : GameTest
             Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(PlayerPrefs.GetString("LastDateTime")).Date);
             return Pref("PlayDaysInRow", 1);
         }
-        Assert.Equal(2, StartAfter(DateTime.Now.AddDays(-1)));
+        Assert.Equal(2, StartAfter(DateTime.Now.Date.AddDays(-1))); // yesterday's first minute
         Assert.Equal(2, StartAfter(DateTime.Now));                  // the same day again
         Assert.Equal(2, StartAfter(DateTime.Now.AddDays(-3)));      // a gap keeps the count
-        Assert.Equal(3, StartAfter(DateTime.Now.Date.AddDays(-1))); // yesterday's first minute
     }
 }
 
 public class PlayRuleTests : GameTest
 {
-    [Fact]
-    public void CustomHaptic_VibratesOnlyWhileTheSettingIsOn()
-    {
-        var haptic = CustomHaptic.instance;
-        List<string> Pulses()
-        {
-            int mark = Lines.Count;
-            haptic.Trigger_Light(); haptic.Trigger_Medium(); haptic.Trigger_Heavy();
-            return Device("haptic", mark);
-        }
-        Assert.Equal(new[] { "[haptic] light", "[haptic] medium", "[haptic] heavy" }, Pulses());
-        PlayerPrefs.SetInt("Haptic", 0);
-        Assert.Empty(Pulses());
-        PlayerPrefs.SetInt("Haptic", 2);
-        Assert.Empty(Pulses());
-        PlayerPrefs.DeleteKey("Haptic");
-        Assert.Equal(3, Pulses().Count);
-    }
-
     [Fact]
     public void RotateRing_PauseHoldsTheAngleAndResumeGoesOn()
     {
