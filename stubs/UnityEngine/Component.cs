@@ -50,7 +50,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner; internal IEnumerator routine;
-        internal object wait; internal double until; internal int frame; internal bool done;
+        internal double until; internal int frame; internal bool done;
     }
     public sealed class WaitForSeconds : YieldInstruction
     {

@@ -149,13 +149,13 @@ namespace UnityEngine
             try { if (!c.routine.MoveNext()) { c.done = true; return; } }
             catch (Exception e) { Host.Report(e); c.done = true; return; }
             var y = c.routine.Current;
-            c.frame = Time.frameCount; c.wait = y;
-            if (y is WaitForSeconds w) c.until = Time.now + w.seconds;
+            // WaitForSeconds waits on the game clock; anything else (null) waits for the next frame
+            c.frame = Time.frameCount; c.until = Time.now + (y is WaitForSeconds w ? w.seconds : 0);
         }
         static bool Ready(Coroutine c, bool endOfFrame)
         {
             if (endOfFrame || c.frame >= Time.frameCount) return false;
-            return !(c.wait is WaitForSeconds) || Time.now >= c.until - Eps;
+            return Time.now >= c.until - Eps;
         }
         static void RunRoutines(bool endOfFrame)
         {
