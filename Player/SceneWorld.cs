@@ -287,7 +287,7 @@ public static partial class Scene
                     var ab = run.Split('-').Select(int.Parse).ToArray();
                     for (int c = ab[0]; c <= ab[ab.Length - 1]; c++) r.partArray[c % 36] = 1;
                 }
-                r.rotationDuration = int.Parse(cellsAndTime[1]);
+                r.rotationDuration = int.Parse(cellsAndTime[1], System.Globalization.CultureInfo.InvariantCulture);
                 p.RingList.Add(r);
             }
             return p;

@@ -169,10 +169,9 @@ public class BallsManager : MonoBehaviour
 
     public void RemoveBalls(int _numberOfBalls)
     {
-        for (int i = 0; i < _numberOfBalls; i++)
+        for (int i = 0; i < _numberOfBalls && counter < BallsList.Count; i++)
         {
-            // Frees the next unfired balls by advancing counter. There is no bounds check, so
-            // _numberOfBalls must not exceed BallsList.Count - counter, or the index throws.
+            // Frees the next unfired balls by advancing counter, as many as are left.
             Destroy(BallsList[counter]);
             counter++;
         }
@@ -801,8 +800,10 @@ public class BallsManager : MonoBehaviour
         else
         {
             // Fever fires one ball every 4 frames until the balls run out or the fixed count is
-            // reached.
+            // reached. The fixed count is counted from the fever's first ball.
             fireRateDecrease = 4;
+            if (GameManager.instance.isV110_FeverMode_GoldenBallFixedCount)
+                perfectCount = 0;
 
             thisUpdate = PowerBallsFire_Auto;
 
@@ -854,7 +855,7 @@ public class BallsManager : MonoBehaviour
                 perfectCount++;
 
                 // The fixed-count golden fever ends after 15 balls, since perfectCount counts the
-                // balls fired in this fever. The check assumes the count started below 15.
+                // balls fired in this fever.
                 if(GameManager.instance.isV110_FeverMode_GoldenBallFixedCount && perfectCount == 15)
                 {
                     ActivateFireBtn(false, false);

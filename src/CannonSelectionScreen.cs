@@ -282,7 +282,6 @@ public class CannonSelectionScreen : MonoBehaviour
 				TotalGemText.text = PlayerPrefs.GetInt("Gem", 0).ToString();
 				HUD_Manager.instance.UpdateGemText();
 				UnlockParticularCharacter();
-				Custom_Gameanalytics.instance.SendDesignEvent(curr_CannonElement.tankElement.myName + "_unlocked");
 			}
 			else
 			{

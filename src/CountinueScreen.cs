@@ -87,11 +87,6 @@ public class CountinueScreen : MonoBehaviour
 			TweenSettingsExtensions.OnComplete(TweenSettingsExtensions.SetEase(ShortcutExtensions46.DOFillAmount(CircleFill, 0f, 4f), Ease.Linear), FillComplete);
 			BuyText.text = LocalizationManager.instance.GetLocalizedValue("BUY") + "?";
 			UseText.text = LocalizationManager.instance.GetLocalizedValue("USE") + "?";
-			// When no rewarded video is ready, the timeout path runs at once instead of waiting.
-			if (!VoodooSauce.IsRewardedVideoAvailable())
-			{
-				FillComplete();
-			}
 			scoreText.text = GameManager.instance.score.ToString();
 			// The best score is kept as a string so it can hold a long. A stored value that is not
 			// numeric makes Convert throw.
@@ -102,6 +97,12 @@ public class CountinueScreen : MonoBehaviour
 				PlayerPrefs.SetString("BestScore", GameManager.instance.score.ToString());
 			}
 			BestScoreText.text = LocalizationManager.instance.GetLocalizedValue("BEST") + " : " + num;
+			// When no rewarded video is ready, the timeout path runs at once instead of waiting,
+			// after the best score is kept.
+			if (!VoodooSauce.IsRewardedVideoAvailable())
+			{
+				FillComplete();
+			}
 		}
 	}
 

@@ -44,11 +44,10 @@ public class FullScreenTest : MonoBehaviour
 
             var buildVersion = new AndroidJavaClass ("android.os.Build$VERSION");
             var SDK_INT = buildVersion.GetStatic<int> ("SDK_INT");
-            const int JELLY_BEAN_MR2 = 21;
+            const int LOLLIPOP = 21;
 
-            // Only API levels above 21 get the status bar colour and task description; at 21
-            // itself this block is skipped despite the constant's name.
-            if (SDK_INT > JELLY_BEAN_MR2) {
+            // API level 21 and later have the status bar colour and task description.
+            if (SDK_INT >= LOLLIPOP) {
                 // change statusbar color
 
                 window.Call ("setStatusBarColor", darkARGB);
@@ -58,11 +57,18 @@ public class FullScreenTest : MonoBehaviour
 
                 var packageName = activity.Call<string> ("getPackageName");
                 var packageManager = activity.Call<AndroidJavaObject> ("getPackageManager");
-                // getBitmap below assumes the application icon is a bitmap drawable.
                 var icon = packageManager.Call<AndroidJavaObject> ("getApplicationIcon", packageName);
+                // The icon may be any drawable (an adaptive icon from API 26 on), so it is drawn into
+                // a bitmap of its own size.
+                var config = new AndroidJavaClass ("android.graphics.Bitmap$Config").GetStatic<AndroidJavaObject> ("ARGB_8888");
+                var bitmap = new AndroidJavaClass ("android.graphics.Bitmap").CallStatic<AndroidJavaObject> ("createBitmap",
+                                                             icon.Call<int> ("getIntrinsicWidth"), icon.Call<int> ("getIntrinsicHeight"), config);
+                var canvas = new AndroidJavaObject ("android.graphics.Canvas", bitmap);
+                icon.Call ("setBounds", 0, 0, canvas.Call<int> ("getWidth"), canvas.Call<int> ("getHeight"));
+                icon.Call ("draw", canvas);
 
                 var taskDescription = new AndroidJavaObject ("android.app.ActivityManager$TaskDescription",
-                                                             label, icon.Call<AndroidJavaObject> ("getBitmap"),
+                                                             label, bitmap,
                                                              primaryARGB);
                 activity.Call ("setTaskDescription", taskDescription);
             }

@@ -265,8 +265,9 @@ public class GameManager : MonoBehaviour
 			}
 
 			PlayerPrefs.SetInt("SkinSet", 1);
-			// The selection is deleted after the migration loop, so it does not survive the move.
-			PlayerPrefs.DeleteKey("SelectedCannon");
+			// An old selection that was not moved onto a skin name above is dropped.
+			if (PlayerPrefs.GetString("SelectedCannon", "") == "")
+				PlayerPrefs.DeleteKey("SelectedCannon");
 		}
 
 		#endregion

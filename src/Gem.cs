@@ -77,9 +77,8 @@ public class Gem : MonoBehaviour
         {
             Particles_Manager.instance.Play_RightHit_Particle(GetComponent<MeshFilter>().sharedMesh, Color.cyan, this.transform.eulerAngles.y, this.transform.position, this.transform.localScale);
         }
-        // Uses <= so extra hits after zero still rerun the clear branch; nothing here guards
-        // against that.
-        if (hitCount <= 0)
+        // Only the hit that brings the count to zero clears; later hits in flight do not rerun it.
+        if (hitCount == 0)
         {
             StackManager.instance.StopRotation();
             if (isGem)

@@ -154,9 +154,8 @@ public class HUD_Manager : MonoBehaviour
     void SetHitTextAnim()
     {
         BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo].HitText.text = hitAnimCounter.ToString();
-        // Uses <=, so the counter ends one above finalHitNum; with finalHitNum 0 the delay becomes
-        // 2f/0, which is infinite.
-        if (hitAnimCounter <= finalHitNum)
+        // The label stops at finalHitNum; with finalHitNum 0 it shows 0 and nothing is scheduled.
+        if (hitAnimCounter < finalHitNum)
         {
             hitAnimCounter++;
             Invoke("SetHitTextAnim", 2f / finalHitNum);

@@ -66,7 +66,8 @@ public class MapCamera : MonoBehaviour {
     {
         PrevCurrentPoint = CurrentPoint;
         CurrentPoint = GetColliderWorldPos(_pos);
-        if (CurrentPoint == new Vector3(0, 5000, 0))
+        // A move from or onto a miss gives no drag; the next move on the background measures from here.
+        if (CurrentPoint == new Vector3(0, 5000, 0) || PrevCurrentPoint == new Vector3(0, 5000, 0))
         {
             return;
         }
@@ -102,8 +103,8 @@ public class MapCamera : MonoBehaviour {
                 // When only the lower clamp applies, upLimit is still zero, so -10000 stands in as
                 // an open lower bound.
                 upLimit.z = upLimit.z == 0 ? -10000 : upLimit.z;
-                // RepositionedObject returns null when no world carries currentPartNumber + 1,
-                // which throws here.
+                // The ring always holds the world after the current one, since each layout and each
+                // crossing keeps it in.
                 transform.position = new Vector3(transform.position.x, transform.position.y, Mathf.Clamp(transform.position.z, upLimit.z, downBackgroundPos.z));
             }
         }

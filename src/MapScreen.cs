@@ -158,6 +158,8 @@ public class MapScreen : MonoBehaviour
             // SetTheme has to follow the move because it numbers each base from LevelThemeNumber.
             RepositionedWorldsArray[i].SetTheme(_currentLevelNumber);
         }
+        // The worlds are laid out afresh, so the next touch is not compared with one from the old layout.
+        prevTouchBG = null;
 
         // x 499 and y 21 are the fixed camera line; z sits 10 units behind the current level's
         // circle.

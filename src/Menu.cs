@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -62,6 +63,20 @@ public class Menu : MonoBehaviour
     int SpecialPackCount;
 
     /// <summary>
+    /// Reads a date saved in the round-trip form, which every device language and region reads
+    /// alike. A date saved earlier in the device's own format is read in that format; one that
+    /// neither reads counts as long ago.
+    /// </summary>
+    static DateTime ReadDate(string key)
+    {
+        string saved = PlayerPrefs.GetString(key, DateTime.Now.ToString("o", CultureInfo.InvariantCulture));
+        DateTime date;
+        if (!DateTime.TryParseExact(saved, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date))
+            DateTime.TryParse(saved, out date);
+        return date;
+    }
+
+    /// <summary>
     /// this function call on the start of the scene
     /// </summary>
     void Start()
@@ -78,12 +93,10 @@ public class Menu : MonoBehaviour
             // Runs once per install, so FirstDateTime marks the first launch and the starter pack
             // window is measured from it.
             PlayerPrefs.SetInt("FirstTimeGameOpen", 1);  // setting flag that game is open
-            PlayerPrefs.SetString("FirstDateTime", DateTime.Now.ToString()); // setting  time of game open
+            PlayerPrefs.SetString("FirstDateTime", DateTime.Now.ToString("o", CultureInfo.InvariantCulture)); // setting  time of game open
         }
 
-        // Dates are saved with DateTime.ToString and read back with Convert.ToDateTime, both using
-        // the current culture, so a changed device locale can make the parse throw.
-        TimeSpan t = DateTime.Now - Convert.ToDateTime(PlayerPrefs.GetString("FirstDateTime", DateTime.Now.ToString()));
+        TimeSpan t = DateTime.Now - ReadDate("FirstDateTime");
         // The starter pack button shows for 24 hours after first launch, e.g. first opened at
         // 10:00, hidden after 10:00 the next day.
         if (t.TotalHours > 24)
@@ -92,7 +105,7 @@ public class Menu : MonoBehaviour
             SpecialPackBtnObj.SetActive(true);
 
         // last play time
-        DateTime lastPlayTime = Convert.ToDateTime(PlayerPrefs.GetString("LastDateTime", DateTime.Now.ToString()));
+        DateTime lastPlayTime = ReadDate("LastDateTime");
 
         // Compares calendar days only, so reopening on the same day never bumps the streak.
         if (lastPlayTime.Date < DateTime.Now.Date)
@@ -107,7 +120,7 @@ public class Menu : MonoBehaviour
             }
         }
         // Written after the streak check so the comparison above uses the previous session's time.
-        PlayerPrefs.SetString("LastDateTime", DateTime.Now.ToString());
+        PlayerPrefs.SetString("LastDateTime", DateTime.Now.ToString("o", CultureInfo.InvariantCulture));
 
         SetVolumeBtn();
         SetHapticBtn();

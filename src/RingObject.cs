@@ -181,8 +181,8 @@ public class RingObject : MonoBehaviour
 			for (int i = 0; i < calcSides; i++) {
 				float angleRad = ((float)i / (float)sides) * Mathf.PI * 2;
 				Vector3 newVert3 = new Vector3 (Mathf.Cos (angleRad), 0, Mathf.Sin (angleRad)).normalized;
-				float angleRad2 = ((float)i / (float)sides) * Mathf.PI * 2;
-				if (i == calcSides) {
+				float angleRad2 = ((float)(i + 1) / (float)sides) * Mathf.PI * 2;
+				if (i + 1 == calcSides) {
 					angleRad2 = calcSlice;
 				}
 				Vector3 newVert4 = new Vector3 (Mathf.Cos (angleRad2), 0, Mathf.Sin (angleRad2)).normalized;

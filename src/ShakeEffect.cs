@@ -24,7 +24,7 @@ public class ShakeEffect : MonoBehaviour {
         shakeDefaultValue = 1f;
         shakeAmount = 16.0f;
         decreaseFactor = 2.0f;
-        originalPos = transform.position;
+        originalPos = transform.localPosition;
         // Duration is shake divided by decreaseFactor. EnableShake lasts 1 / 2 = 0.5 s, the Small
         // and Lite shakes 0.2 s.
         shake = shakeDefaultValue;

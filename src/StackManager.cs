@@ -33,7 +33,7 @@ public static class ShuffleManager
     {
         for (int i = 0; i < array.Length; i++)
         {
-            int otherIndex = UnityEngine.Random.Range(0, array.Length);
+            int otherIndex = UnityEngine.Random.Range(i, array.Length);
             T tempIndex = array[otherIndex];
             array[otherIndex] = array[i];
             array[i] = tempIndex;

@@ -1,6 +1,7 @@
 // Stand-in for VoodooSauce, the publisher's ad, billing, analytics, consent and cross-promo SDK
 // (its static API and IPurchaseDelegate), with Unity IAP's two failure enums. Each call prints one
-// line of what the device would show through Host.Device. Ads are always available and succeed;
+// line of what the device would show through Host.Device. Ads are available (unless a test has set
+// NoRewardedVideo) and succeed;
 // premium (EnablePremium) is kept in PlayerPrefs, as the SDK keeps it across launches, and stops
 // interstitials and the banner. Billing answers unpaid: a purchase fails with PaymentDeclined unless
 // a test has set VoodooSauce.PayNextPurchase, which makes the next purchase succeed.
@@ -38,6 +39,9 @@ public static class VoodooSauce
 	/// <summary>Test hook: when set, the next Purchase is paid (OnPurchaseComplete) and the flag clears.</summary>
 	public static bool PayNextPurchase;
 
+	/// <summary>Test hook: when set, no rewarded video is ready.</summary>
+	public static bool NoRewardedVideo;
+
 	static bool IsPremium { get { return PlayerPrefs.GetInt(PremiumKey, 0) == 1; } }
 
 	// ---- premium and A/B cohort
@@ -72,7 +76,7 @@ public static class VoodooSauce
 
 	public static bool IsRewardedVideoAvailable()
 	{
-		return true;
+		return !NoRewardedVideo;
 	}
 
 	public static void ShowRewardedVideo(Action<bool> onComplete)

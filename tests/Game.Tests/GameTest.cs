@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable
     {
         Host.Output = Lines.Add;
         Host.FrameTime = 1 / 60f;
-        VoodooSauce.PayNextPurchase = false;
+        VoodooSauce.PayNextPurchase = VoodooSauce.NoRewardedVideo = false;
         Program.Boot(PrefsFile, language);
     }
 
@@ -136,7 +136,7 @@ public abstract class GameTest : IDisposable
     {
         var errors = Host.Errors.ToList();
         Host.FrameTime = 1 / 60f;
-        VoodooSauce.PayNextPurchase = false;
+        VoodooSauce.PayNextPurchase = VoodooSauce.NoRewardedVideo = false;
         Host.Reset();
         Host.Output = Console.WriteLine;
         try { File.Delete(PrefsFile); } catch (IOException) { }

@@ -1,5 +1,6 @@
 // One short test for each job of the design's list (1 to 18), through Player's commands and the scene it builds.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -181,8 +182,12 @@ public class JobTests : GameTest
         KnockDownTower();
         var chest = BaseManager.instance.GemList[1];
         Assert.Equal("TreasureBox", chest.tag);
+        float rest = chest.transform.localPosition.y;
         for (int i = 0; i < 20; i++) Shoot(chest.GetComponent<Collider>());
-        Run("wait 4");
+        Run("wait 0.5");
+        chest.GetComponent<Gem>().Hit();   // a ball still in flight: the chest's clear does not start again
+        Run("wait 3.5");
+        Assert.Equal(rest, chest.transform.localPosition.y);
         Assert.InRange(Pref("Gem"), 1 + 5, 1 + 9);
         Assert.True(OnScreen("LevelClearScreen"));
         Assert.Equal("LEVEL 1 CLEARED!", Shown("LevelClearScreen/LevelClearText"));
@@ -224,6 +229,13 @@ public class JobTests : GameTest
         Assert.Equal(3, first.LevelThemeNumber);
         Assert.Equal(Enumerable.Range(0, 6), ms.RepositionedWorldsArray.Select(w => w.myNumber));
         Assert.Equal("World1_ChocolateTheme", ms.currentMap.name);
+
+        PlayerPrefs.SetInt("CurrentLevel", 7);   // last touched two worlds on, then a clear into the next world and a drag there
+        Reload();
+        Run("wait 1", "drag 540 1800 540 400 0.5", "drag 540 1800 540 400 0.5", "drag 540 1910 540 1900 0.1");
+        GameManager.instance.LevelClear();
+        Run("wait 1.5", "press NextBtn", "wait 4", "drag 540 1800 540 400 0.5");
+        Assert.NotNull(MapScreen.instance.RepositionedObject(MapScreen.instance.currentPartNumber + 1));
     }
 
     [Fact]
@@ -396,6 +408,21 @@ public class JobTests : GameTest
         Assert.Equal(first, PlayerPrefs.GetString("FirstDateTime"));
         Assert.True(OnScreen("SkinsBtn/ExclamationMark"));
         Assert.Equal(1, Pref("Unlock_Cannon_Seahorse"));
+
+        var culture = CultureInfo.CurrentCulture;   // the device's language and region change between two starts
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+            Boot();
+            Run("wait 1");
+            Assert.Empty(Host.Errors);
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Boot();
+            Run("wait 1");
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(3, Pref("PlayDaysInRow"));
+        Assert.True(OnScreen("Menu/SpecialPackBtn"));
     }
 
     [Fact]
@@ -462,6 +489,9 @@ public class JobTests : GameTest
         Run("wait 0.3");
         Assert.Equal(rest, shake.transform.localPosition);
         Assert.False(shake.enabled);
+        shake.EnableShake();   // the camera's parent is offset: it comes back to its own place
+        Run("wait 0.6");
+        Assert.Equal(rest, shake.transform.localPosition);
 
         BlinkEffect.instance.ActivateBlinkEffect(Color.white);
         Assert.True(BlinkEffect.instance.gameObject.activeSelf);

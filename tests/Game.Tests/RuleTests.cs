@@ -210,6 +210,9 @@ public class LevelRuleTests : GameTest
         Assert.Equal((1204, 2400), Counts());
         ring.UpdateMesh_New(330);
         Assert.Equal((108, 204), Counts());
+        var v = mesh.vertices;   // each of the 8 wall columns spans its own arc, the last one up to the opening at 30 degrees
+        Assert.All(Enumerable.Range(0, 8), c => Assert.True(Vector3.Distance(v[c * 4], v[c * 4 + 1]) > 0.1f));
+        Assert.Equal(30, Math.Atan2(v[7 * 4 + 1].z, v[7 * 4 + 1].x) * 180 / Math.PI, 2);
     }
 }
 
@@ -321,6 +324,12 @@ public class ScreenRuleTests : GameTest
         Run("wait 4.5");
         Assert.False(cs.gameObject.activeSelf);
         Assert.True(Menu.instance.gameObject.activeSelf);
+
+        VoodooSauce.NoRewardedVideo = true;   // and with no video ready it closes at once, keeping a new best
+        GameManager.instance.score = 500;
+        cs.EnablePopup(true);
+        Assert.False(cs.gameObject.activeSelf);
+        Assert.Equal("500", PlayerPrefs.GetString("BestScore"));
     }
 
     [Fact]
@@ -500,8 +509,7 @@ public class PlayRuleTests : GameTest
         Reload();
         Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { "Unlock_Cannon_Whale", "SelectedOnce_Whale", "Unlock_Cannon_Seahorse",
             "SelectedOnce_Seahorse", "SkinSet", "Unlock_Cannon_DefaultSkin" }.Select(k => Pref(k)));
-        Assert.False(PlayerPrefs.HasKey("SelectedCannon"));   // the old choice does not survive the move
-        Assert.Equal("DefaultSkin", TankAnimation.instance.CurrentTank.myName);
+        Assert.Equal("Whale", TankAnimation.instance.CurrentTank.myName);   // the old choice moves with it
 
         PlayerPrefs.SetInt("Unlock_Cannon_3", 1);
         PlayerPrefs.SetString("SelectedCannon", "Pony");

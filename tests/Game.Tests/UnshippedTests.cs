@@ -35,6 +35,31 @@ public class UnshippedTests : GameTest
     }
 
     [Fact]
+    public void Job19_GoldenFeverFiresFifteenBallsAndTheSwallowFeverEndsWithFewBallsLeft()
+    {
+        Play();
+        var gm = GameManager.instance;
+        var balls = BallsManager.instance;
+        gm.isV112_NoFever = false;
+        gm.isV110_FeverMode_GoldenBallFixedCount = true;
+        Run("hold 1.75");   // the hold fires balls until the bar is full, and the fever goes on from there
+        int fired = balls.counter;
+        Run("wait 1.5");
+        Assert.InRange(balls.counter, fired + 10, fired + 15);
+        Assert.Equal("GetInput", balls.thisUpdate.Method.Name);
+
+        gm.isV110_FeverMode_GoldenBallFixedCount = false;
+        gm.isV112_SwallowFever = true;
+        balls.counter = balls.BallsList.Count - 3;   // eight pieces to swallow, three balls left
+        long score = gm.score;
+        balls.ActivateFireBtn(true, false);
+        Run("wait 1.5");
+        Assert.Equal(score + 8, gm.score);
+        Assert.Equal(balls.BallsList.Count, balls.counter);
+        Assert.Equal("GetInput", balls.thisUpdate.Method.Name);
+    }
+
+    [Fact]
     public void Job19_ComingSoonScreenOpensFromTheSkinsButtonWithoutAnimalSkinsAndClosesItself()
     {
         Run("wait 1");
