@@ -1,4 +1,4 @@
-// The rules the jobs rest on, related cases grouped: one test a group, several checks each.
+// The rules the game rests on, related cases grouped: one test a group, several checks each.
 using System;
 using System.Collections.Generic;
 using System.Linq;

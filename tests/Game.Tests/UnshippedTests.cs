@@ -1,4 +1,4 @@
-// Job 19: what the shipped flags never open, each created or opened directly as the scene would have it.
+// What the shipped flags never open, each created or opened directly as the scene would have it.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,7 +7,7 @@ using Xunit;
 public class UnshippedTests : GameTest
 {
     [Fact]
-    public void Job19_LevelFailScreenShowsScoreAndBestThenReplaysToTheMenu()
+    public void LevelFailScreenShowsScoreAndBestThenReplaysToTheMenu()
     {
         Run("wait 1");
         var screen = NewLevelFailScreen();
@@ -35,7 +35,7 @@ public class UnshippedTests : GameTest
     }
 
     [Fact]
-    public void Job19_GoldenFeverFiresFifteenBallsAndTheSwallowFeverEndsWithFewBallsLeft()
+    public void GoldenFeverFiresFifteenBallsAndTheSwallowFeverEndsWithFewBallsLeft()
     {
         Play();
         var gm = GameManager.instance;
@@ -60,7 +60,7 @@ public class UnshippedTests : GameTest
     }
 
     [Fact]
-    public void Job19_ComingSoonScreenOpensFromTheSkinsButtonWithoutAnimalSkinsAndClosesItself()
+    public void ComingSoonScreenOpensFromTheSkinsButtonWithoutAnimalSkinsAndClosesItself()
     {
         Run("wait 1");
         var screen = new GameObject("ComingSoonScreen").AddComponent<ComingSoonScreen>();
@@ -77,7 +77,7 @@ public class UnshippedTests : GameTest
     }
 
     [Fact]
-    public void Job19_LivesPopupOffersTenLivesAndAPaidPurchaseGivesThem()
+    public void LivesPopupOffersTenLivesAndAPaidPurchaseGivesThem()
     {
         Run("wait 1");
         Popup.instance.EnableObj(true, Popup.PopUpEnum.BuyLives);
@@ -95,7 +95,7 @@ public class UnshippedTests : GameTest
     }
 
     [Fact]
-    public void Job19_BossPopupShowsOnTheLastSubLevelWithStartAdsAndFightsAfterAnInterstitial()
+    public void BossPopupShowsOnTheLastSubLevelWithStartAdsAndFightsAfterAnInterstitial()
     {
         Run("wait 1");
         GameManager.instance.isV17_FSAds = true;
@@ -113,7 +113,7 @@ public class UnshippedTests : GameTest
     }
 
     [Fact]
-    public void Job19_SmoothFollowClosesOnItsTargetAtAFixedPitch()
+    public void SmoothFollowClosesOnItsTargetAtAFixedPitch()
     {
         var target = new GameObject("Target").transform;
         target.position = new Vector3(10, 0, 0);
@@ -134,7 +134,7 @@ public class UnshippedTests : GameTest
     }
 
     [Fact]
-    public void Job19_TiltWindowLeansTowardsThePointerWithinItsRange()
+    public void TiltWindowLeansTowardsThePointerWithinItsRange()
     {
         var window = new GameObject("Window").AddComponent<TiltWindow>();
         Host.SetPointer(false, new Vector2(1080, 960));   // right edge, middle height
@@ -150,7 +150,7 @@ public class UnshippedTests : GameTest
     }
 
     [Fact]
-    public void Job19_ColourPickerTesterAndImageFollowThePicker()
+    public void ColourPickerTesterAndImageFollowThePicker()
     {
         var picker = new GameObject("Picker").AddComponent<ColorPicker>();
         picker.CurrentColor = Color.green;

@@ -1,4 +1,4 @@
-// One short test for each job of the design's list (1 to 18), through Player's commands and the scene it builds.
+// One short test for each thing the game does, through Player's commands and the scene it builds.
 using System;
 using System.Globalization;
 using System.IO;
@@ -8,10 +8,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests : GameTest
+public class PlayerTests : GameTest
 {
     [Fact]
-    public void Job01_StartShowsTheMapAsMainMenuWithTheFirstLevelBuilt()
+    public void StartShowsTheMapAsMainMenuWithTheFirstLevelBuilt()
     {
         Run("wait 1");
         Assert.True(LocalizationManager.instance.GetIsReady());
@@ -28,7 +28,7 @@ public class JobTests : GameTest
     [InlineData("English")] [InlineData("ChineseSimplified")] [InlineData("French")] [InlineData("Portuguese")]
     [InlineData("Russian")] [InlineData("Spanish")] [InlineData("ChineseTraditional")] [InlineData("Japanese")]
     [InlineData("German")] [InlineData("Italian")]
-    public void Job02_EachLanguageLoadsItsWholeTableAndTheLabelsShowIt(string language)
+    public void EachLanguageLoadsItsWholeTableAndTheLabelsShowIt(string language)
     {
         Boot(language);
         Run("wait 1");
@@ -44,7 +44,7 @@ public class JobTests : GameTest
             .RootElement.GetProperty("items").EnumerateArray().ToDictionary(i => i.GetProperty("key").GetString(), i => i.GetProperty("value").GetString());
 
     [Fact]
-    public void Job03_SoundAndHapticsSwitchStaySwitchedAndHapticsFollow()
+    public void SoundAndHapticsSwitchStaySwitchedAndHapticsFollow()
     {
         Run("wait 1", "press SettingsBtn");
         Assert.True(OnScreen("Menu/SettingsPanel"));
@@ -67,7 +67,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_HoldingFiresBallsThatScoreAndKnockDownTheTower_NearMissesAndTnt()
+    public void HoldingFiresBallsThatScoreAndKnockDownTheTower_NearMissesAndTnt()
     {
         Play();
         Assert.True(CameraManager.instance.gameObject.activeInHierarchy);   // the camera is back behind the tank
@@ -108,7 +108,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_ABallIntoABarrierExplodesTheCannonAndTheContinueScreenOffersItsWays()
+    public void ABallIntoABarrierExplodesTheCannonAndTheContinueScreenOffersItsWays()
     {
         Play();
         Run("hold 0.3", "wait 0.3");
@@ -154,7 +154,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_HittingTheGemAddsOneAndTheTankDrivesToTheNextTower()
+    public void HittingTheGemAddsOneAndTheTankDrivesToTheNextTower()
     {
         Play();
         KnockDownTower();
@@ -173,7 +173,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_TheChestOpensTheLevelClearScreenAndNextOpensLevelTwoOnTheMap()
+    public void TheChestOpensTheLevelClearScreenAndNextOpensLevelTwoOnTheMap()
     {
         Play();
         KnockDownTower();
@@ -207,7 +207,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_DraggingScrollsTheMapWithinItsLimitsAndWrapsTheWorlds()
+    public void DraggingScrollsTheMapWithinItsLimitsAndWrapsTheWorlds()
     {
         Run("wait 1");
         var cam = MapCamera.instance.transform;
@@ -239,7 +239,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_TheCharactersCarouselUnlocksAndSelectsSkins()
+    public void TheCharactersCarouselUnlocksAndSelectsSkins()
     {
         Run("wait 1", "press SkinsBtn", "wait 0.5");
         Assert.True(CannonSelectionScreen.instance.gameObject.activeSelf);
@@ -277,7 +277,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_TowerSkinsGoLeftRightAndBack()
+    public void TowerSkinsGoLeftRightAndBack()
     {
         Run("wait 2", "press TowersBtn", "wait 1.5");
         var towers = StackManager.instance.StackTowerArray;
@@ -302,7 +302,7 @@ public class JobTests : GameTest
     static string Shape() => StackManager.instance.stackList[0].GetComponent<StackElement>().CurrentActiveChild.name;
 
     [Fact]
-    public void Job11_TheShopsOffersAreRefusedUnpaidAndAPaidSpecialPackGrantsItsContents()
+    public void TheShopsOffersAreRefusedUnpaidAndAPaidSpecialPackGrantsItsContents()
     {
         Run("wait 1");
         Assert.True(OnScreen("Menu/SpecialPackBtn"));
@@ -343,7 +343,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_ARewardedVideoGivesFiftyGems()
+    public void ARewardedVideoGivesFiftyGems()
     {
         Run("wait 1", "press CartBtn", "press FreeGemsOffer");
         Assert.Contains("[ads] rewarded video shown, watched to the end", Lines);
@@ -352,7 +352,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_TheLevelArrowsRebuildTheGame()
+    public void TheLevelArrowsRebuildTheGame()
     {
         Run("wait 1");
         var first = LevelManager.instance.SelectedPatterns;
@@ -370,7 +370,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_TheABTestScreenSavesItsTogglesAndReloadsTheScene()
+    public void TheABTestScreenSavesItsTogglesAndReloadsTheScene()
     {
         Run("wait 1");
         Assert.False(OnScreen("Menu/ABTestBtn"));
@@ -393,7 +393,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job15_FirstStartTimeStreakAndTheUnlockAlert()
+    public void FirstStartTimeStreakAndTheUnlockAlert()
     {
         Run("wait 1");
         string first = PlayerPrefs.GetString("FirstDateTime");
@@ -426,7 +426,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job16_RateGdprBannerCrossPromoInterstitialsAndTheLeaderboard()
+    public void RateGdprBannerCrossPromoInterstitialsAndTheLeaderboard()
     {
         Run("wait 1.5", "press SettingsBtn", "press RateBtn", "press PrivacyBtn");
         Assert.Equal(new[] { "[gdpr] applies", "[gdpr] settings shown" }, Device("gdpr"));
@@ -444,7 +444,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job17_ThePerformanceCheckSetsTheQualityAndTurnsHapticsOffOnSlowFrames()
+    public void ThePerformanceCheckSetsTheQualityAndTurnsHapticsOffOnSlowFrames()
     {
         Run("wait 7");
         Assert.Equal(2, Pref("QualityControl"));
@@ -464,7 +464,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job18_ThemesRocksPalettesLightFogRingMeshesShakeBlinkAndFps()
+    public void ThemesRocksPalettesLightFogRingMeshesShakeBlinkAndFps()
     {
         Run("wait 1", "press PlayBtn", "wait 3");   // the worlds' themes and rocks: ThemeManager_EachWorldHasItsTerrainRockAndBalls
         var palette = ColorManager.instance.CurrentColorObj;
