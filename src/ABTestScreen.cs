@@ -30,11 +30,11 @@ public class ABTestScreen : MonoBehaviour
     {
         gameObject.SetActive(_isEnable);
 
-        NewSkinsToggle.isOn = PlayerPrefs.GetInt("NewSkinsToggle", 0) == 1 ? true : false;
-        HomeBtnToggle.isOn = PlayerPrefs.GetInt("HomeBtnToggle", 0) == 1 ? true : false;
-        AsMainMenuToggle.isOn = PlayerPrefs.GetInt("AsMainMenuToggle", 0) == 1 ? true : false;
-        CloudAnimToggle.isOn = PlayerPrefs.GetInt("CloudAnimToggle", 0) == 1 ? true : false;
-        FirstWorldToggle.isOn = PlayerPrefs.GetInt("FirstWorldToggle", 0) == 1 ? true : false;
+        NewSkinsToggle.isOn = PlayerPrefs.GetInt("NewSkinsToggle", 0) == 1;
+        HomeBtnToggle.isOn = PlayerPrefs.GetInt("HomeBtnToggle", 0) == 1;
+        AsMainMenuToggle.isOn = PlayerPrefs.GetInt("AsMainMenuToggle", 0) == 1;
+        CloudAnimToggle.isOn = PlayerPrefs.GetInt("CloudAnimToggle", 0) == 1;
+        FirstWorldToggle.isOn = PlayerPrefs.GetInt("FirstWorldToggle", 0) == 1;
     }
     /// <summary>
     /// Saves every toggle and then reloads scene 0, so other code picks up the new values when it

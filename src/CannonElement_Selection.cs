@@ -33,13 +33,12 @@ public class CannonElement_Selection : MonoBehaviour {
 
 	public bool CheckForUnlock() {
 		// Strict comparison: a GemCount of 100 needs at least 101 stored gems.
-		if(currentObj.lockBase == UnlockValues.LockBased.GemBased && currentObj.GemCount < PlayerPrefs.GetInt("Gem",0) && isUnlocked == false) {
+		if(currentObj.lockBase == UnlockValues.LockBased.GemBased && currentObj.GemCount < PlayerPrefs.GetInt("Gem",0) && !isUnlocked) {
 			return true;
 		}
 		else if(currentObj.lockBase == UnlockValues.LockBased.AchievementBased || currentObj.lockBase == UnlockValues.LockBased.GemOrAchievement) {
 			// GemOrAchievement is judged here on achievements alone, never on gems.
-			bool retVal = CheckForAchievements();
-			return retVal;
+			return CheckForAchievements();
 		}
 		else {
 			if(PlayerPrefs.GetInt("SelectedOnce_"+tankElement.myName,0) == 1) {
@@ -54,44 +53,32 @@ public class CannonElement_Selection : MonoBehaviour {
 			// Level goals are strict: an AchvmentValue of 5 unlocks from CurrentLevel 6, while the
 			// counters below use <=.
 			if(currentObj.AchvmentValue < PlayerPrefs.GetInt("CurrentLevel",1)) {
-				bool retVal = OpenCharacter();
-
-				return retVal;
+				return OpenCharacter();
 			}
 		}
 		else if(currentObj.AchvmentArrayNumber == 7) {
 			if(currentObj.AchvmentValue <= PlayerPrefs.GetInt("NearMissCounter",0)) {
-				bool retVal = OpenCharacter();
-
-				return retVal;
+				return OpenCharacter();
 			}
 		}
 		else if(currentObj.AchvmentArrayNumber == 8) {
 			if(currentObj.AchvmentValue <= PlayerPrefs.GetInt("GetDestroyedCounter",0)) {
-				bool retVal = OpenCharacter();
-
-				return retVal;
+				return OpenCharacter();
 			}
 		}
 		else if(currentObj.AchvmentArrayNumber == 4) {
 			if(currentObj.AchvmentValue <= PlayerPrefs.GetInt("PlayDaysInRow",1)) {
-				bool retVal = OpenCharacter();
-
-				return retVal;
+				return OpenCharacter();
 			}
 		}
 		else if(currentObj.AchvmentArrayNumber == 10) {
 			if(currentObj.AchvmentValue <= PlayerPrefs.GetInt("ReviveCounter",0)) {
-				bool retVal = OpenCharacter();
-
-				return retVal;
+				return OpenCharacter();
 			}
 		}
 		else if(currentObj.AchvmentArrayNumber == 12) {
 			if(currentObj.AchvmentValue < PlayerPrefs.GetInt("CurrentLevel",1)) {
-				bool retVal = OpenCharacter();
-
-				return retVal;
+				return OpenCharacter();
 			}
 		}
 

@@ -50,64 +50,64 @@ public class CannonSelectionScreen : MonoBehaviour
 		// Copy the full scene list first, because CannonElementsArray is about to be replaced by
 		// the subset for the active skin set. Every element starts hidden so that only the ones
 		// picked below end up active.
-		CannonElement_Selection[] array = new CannonElement_Selection[CannonElementsArray.Length];
-		for (int i = 0; i < array.Length; i++)
+		CannonElement_Selection[] allElements = new CannonElement_Selection[CannonElementsArray.Length];
+		for (int i = 0; i < allElements.Length; i++)
 		{
-			array[i] = CannonElementsArray[i];
-			array[i].gameObject.SetActive(false);
+			allElements[i] = CannonElementsArray[i];
+			allElements[i].gameObject.SetActive(false);
 		}
 		if (GameManager.instance.isV112_NewSkins)
 		{
 			// The entries of NewSkinsArray are indices into the full scene list, so each one must
 			// be less than the number of elements placed in the scene.
 			CannonElementsArray = new CannonElement_Selection[TankAnimation.instance.NewSkinsArray.Length];
-			for (int j = 0; j < TankAnimation.instance.NewSkinsArray.Length; j++)
+			for (int i = 0; i < TankAnimation.instance.NewSkinsArray.Length; i++)
 			{
-				CannonElementsArray[j] = array[TankAnimation.instance.NewSkinsArray[j]];
-				CannonElementsArray[j].gameObject.SetActive(true);
+				CannonElementsArray[i] = allElements[TankAnimation.instance.NewSkinsArray[i]];
+				CannonElementsArray[i].gameObject.SetActive(true);
 			}
 		}
 		else if (GameManager.instance.isV113_Skins)
 		{
 			CannonElementsArray = new CannonElement_Selection[TankAnimation.instance.Skins_V13Array.Length];
-			for (int k = 0; k < TankAnimation.instance.Skins_V13Array.Length; k++)
+			for (int i = 0; i < TankAnimation.instance.Skins_V13Array.Length; i++)
 			{
-				CannonElementsArray[k] = array[TankAnimation.instance.Skins_V13Array[k]];
-				CannonElementsArray[k].gameObject.SetActive(true);
+				CannonElementsArray[i] = allElements[TankAnimation.instance.Skins_V13Array[i]];
+				CannonElementsArray[i].gameObject.SetActive(true);
 			}
 		}
 		else
 		{
 			CannonElementsArray = new CannonElement_Selection[TankAnimation.instance.DefaultSkinsArray.Length];
-			for (int l = 0; l < TankAnimation.instance.DefaultSkinsArray.Length; l++)
+			for (int i = 0; i < TankAnimation.instance.DefaultSkinsArray.Length; i++)
 			{
-				CannonElementsArray[l] = array[TankAnimation.instance.DefaultSkinsArray[l]];
-				CannonElementsArray[l].gameObject.SetActive(true);
+				CannonElementsArray[i] = allElements[TankAnimation.instance.DefaultSkinsArray[i]];
+				CannonElementsArray[i].gameObject.SetActive(true);
 			}
 		}
 		// Any element that no skin set turned back on is destroyed. The order matters: this must
 		// run after the active set is chosen, because it goes by activeSelf.
-		for (int m = 0; m < array.Length; m++)
+		for (int i = 0; i < allElements.Length; i++)
 		{
-			if (!array[m].gameObject.activeSelf)
+			if (!allElements[i].gameObject.activeSelf)
 			{
-				Object.Destroy(array[m].gameObject);
+				Object.Destroy(allElements[i].gameObject);
 			}
 		}
-		for (int n = 0; n < CannonElementsArray.Length; n++)
+		for (int i = 0; i < CannonElementsArray.Length; i++)
 		{
-			CannonElementsArray[n].myNumber = n;
-			CannonElementsArray[n].tankElement.multiplier = 55;
-			CannonElementsArray[n].tankElement.myNumber = "CharacterScreen_" + n;
+			CannonElementsArray[i].myNumber = i;
+			CannonElementsArray[i].tankElement.multiplier = 55;
+			CannonElementsArray[i].tankElement.myNumber = "CharacterScreen_" + i;
 			// The elements sit 175 units apart along x. Element 3, for example, sits at x = 525.
 			// UICenterOnChild snaps to these positions.
-			CannonElementsArray[n].transform.localPosition = new Vector3(175 * n, 0f, 0f);
+			CannonElementsArray[i].transform.localPosition = new Vector3(175 * i, 0f, 0f);
 			// The sibling order is set to match the array order, so the child order that
 			// UICenterOnChild walks follows myNumber.
-			CannonElementsArray[n].transform.SetSiblingIndex(n);
-			if (PlayerPrefs.GetInt("Unlock_Cannon_" + CannonElementsArray[n].tankElement.myName, 0) == 1)
+			CannonElementsArray[i].transform.SetSiblingIndex(i);
+			if (PlayerPrefs.GetInt("Unlock_Cannon_" + CannonElementsArray[i].tankElement.myName, 0) == 1)
 			{
-				CannonElementsArray[n].isUnlocked = true;
+				CannonElementsArray[i].isUnlocked = true;
 			}
 		}
 		// The screen hides itself once it is set up. It only reappears through
@@ -152,16 +152,16 @@ public class CannonSelectionScreen : MonoBehaviour
 
 	private void CenterOnObj()
 	{
-		Transform val = GetCurrentCannon().transform;
+		Transform target = GetCurrentCannon().transform;
 		for (int i = 0; i < CannonElementsArray.Length; i++)
 		{
 			if (CannonElementsArray[i].isRecentlyUnlocked)
 			{
-				val = CannonElementsArray[i].transform;
+				target = CannonElementsArray[i].transform;
 				break;
 			}
 		}
-		centerOnChild.CenterOn(val);
+		centerOnChild.CenterOn(target);
 	}
 
 	public CannonElement_Selection GetCurrentCannon()
@@ -235,25 +235,25 @@ public class CannonSelectionScreen : MonoBehaviour
 		{
 			Gem.SetActive(true);
 			GemText.text = "X " + curr_CannonElement.currentObj.GemCount;
-			string localizedValue2 = LocalizationManager.instance.GetLocalizedValue(AchivementTextKeysArray[curr_CannonElement.currentObj.AchvmentArrayNumber]);
-			localizedValue2 = localizedValue2.Replace("10", curr_CannonElement.currentObj.AchvmentValue.ToString());
-			AchivementText.text = localizedValue2;
+			string localizedValue = LocalizationManager.instance.GetLocalizedValue(AchivementTextKeysArray[curr_CannonElement.currentObj.AchvmentArrayNumber]);
+			localizedValue = localizedValue.Replace("10", curr_CannonElement.currentObj.AchvmentValue.ToString());
+			AchivementText.text = localizedValue;
 			AchivementText.gameObject.SetActive(true);
 		}
 		else if (curr_CannonElement.currentObj.lockBase == UnlockValues.LockBased.WatchVideo)
 		{
 			WatchVideoObj.SetActive(true);
-			string localizedValue3 = LocalizationManager.instance.GetLocalizedValue(AchivementTextKeysArray[curr_CannonElement.currentObj.AchvmentArrayNumber]);
-			localizedValue3 = localizedValue3.Replace("10", curr_CannonElement.currentObj.AchvmentValue.ToString());
-			AchivementText.text = localizedValue3;
+			string localizedValue = LocalizationManager.instance.GetLocalizedValue(AchivementTextKeysArray[curr_CannonElement.currentObj.AchvmentArrayNumber]);
+			localizedValue = localizedValue.Replace("10", curr_CannonElement.currentObj.AchvmentValue.ToString());
+			AchivementText.text = localizedValue;
 			AchivementText.gameObject.SetActive(true);
 		}
 		else if (curr_CannonElement.currentObj.lockBase == UnlockValues.LockBased.CrossPromo)
 		{
 			CrossPromoBtnObj.SetActive(true);
-			string localizedValue4 = LocalizationManager.instance.GetLocalizedValue(AchivementTextKeysArray[curr_CannonElement.currentObj.AchvmentArrayNumber]);
-			localizedValue4 = localizedValue4.Replace("10", curr_CannonElement.currentObj.AchvmentValue.ToString());
-			AchivementText.text = localizedValue4;
+			string localizedValue = LocalizationManager.instance.GetLocalizedValue(AchivementTextKeysArray[curr_CannonElement.currentObj.AchvmentArrayNumber]);
+			localizedValue = localizedValue.Replace("10", curr_CannonElement.currentObj.AchvmentValue.ToString());
+			AchivementText.text = localizedValue;
 			AchivementText.gameObject.SetActive(true);
 		}
 	}

@@ -45,7 +45,7 @@ public class CountinueScreen : MonoBehaviour
 		// The heart pulse tweens loop forever, so they must be killed when the screen is disabled.
 		for (int i = 0; i < HeartIcon.Length; i++)
 		{
-			ShortcutExtensions.DOKill(HeartIcon[i].transform);
+			HeartIcon[i].transform.DOKill();
 		}
 	}
 
@@ -53,21 +53,21 @@ public class CountinueScreen : MonoBehaviour
 	{
 		// Old tweens are killed before reuse, so reopening the screen never stacks duplicate loops
 		// or fill callbacks.
-		ShortcutExtensions.DOKill(CircleFill);
+		CircleFill.DOKill();
 		gameObject.SetActive(isEnable);
 		for (int i = 0; i < HeartIcon.Length; i++)
 		{
-			ShortcutExtensions.DOKill(HeartIcon[i].transform);
+			HeartIcon[i].transform.DOKill();
 		}
 		if (isEnable)
 		{
 			counter = 1f;
-			for (int j = 0; j < HeartIcon.Length; j++)
+			for (int i = 0; i < HeartIcon.Length; i++)
 			{
-				HeartIcon[j].transform.localScale = Vector3.one;
+				HeartIcon[i].transform.localScale = Vector3.one;
 				// Each heart pulses between scale 1 and 1.15 every 0.45 s, ping-ponging without
 				// end.
-				TweenSettingsExtensions.SetEase(TweenSettingsExtensions.SetLoops(ShortcutExtensions.DOScale(HeartIcon[j].transform, new Vector3(1.15f, 1.15f, 1f), 0.45f), -1, LoopType.Yoyo), Ease.InExpo);
+				HeartIcon[i].transform.DOScale(new Vector3(1.15f, 1.15f, 1f), 0.45f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InExpo);
 			}
 			// With lives enabled, the icons are laid out by SetIcons. Otherwise the video button
 			// alone is centred and enlarged.
@@ -77,26 +77,26 @@ public class CountinueScreen : MonoBehaviour
 			}
 			else
 			{
-				ShortcutExtensions.DOKill(VideoAdObj.transform);
+				VideoAdObj.transform.DOKill();
 				VideoAdObj.transform.localScale = new Vector3(1.3f, 1.3f, 1f);
 				VideoAdObj.transform.localPosition = new Vector3(0f, -10f, 0f);
 				LivesObj.SetActive(false);
 			}
 			CircleFill.fillAmount = 1f;
 			// The countdown ring empties over 4 s and then calls FillComplete.
-			TweenSettingsExtensions.OnComplete(TweenSettingsExtensions.SetEase(ShortcutExtensions46.DOFillAmount(CircleFill, 0f, 4f), Ease.Linear), FillComplete);
+			CircleFill.DOFillAmount(0f, 4f).SetEase(Ease.Linear).OnComplete(FillComplete);
 			BuyText.text = LocalizationManager.instance.GetLocalizedValue("BUY") + "?";
 			UseText.text = LocalizationManager.instance.GetLocalizedValue("USE") + "?";
 			scoreText.text = GameManager.instance.score.ToString();
 			// The best score is kept as a string so it can hold a long. A stored value that is not
 			// numeric makes Convert throw.
-			long num = Convert.ToInt64(PlayerPrefs.GetString("BestScore", "0"));
-			if (num <= GameManager.instance.score)
+			long bestScore = Convert.ToInt64(PlayerPrefs.GetString("BestScore", "0"));
+			if (bestScore <= GameManager.instance.score)
 			{
-				num = GameManager.instance.score;
+				bestScore = GameManager.instance.score;
 				PlayerPrefs.SetString("BestScore", GameManager.instance.score.ToString());
 			}
-			BestScoreText.text = LocalizationManager.instance.GetLocalizedValue("BEST") + " : " + num;
+			BestScoreText.text = LocalizationManager.instance.GetLocalizedValue("BEST") + " : " + bestScore;
 			// When no rewarded video is ready, the timeout path runs at once instead of waiting,
 			// after the best score is kept.
 			if (!VoodooSauce.IsRewardedVideoAvailable())
@@ -127,21 +127,21 @@ public class CountinueScreen : MonoBehaviour
 		}
 		if (PlayerPrefs.GetInt("Lives", 0) <= 0 && GameManager.instance.isV110_NoBuyLivesCountinue)
 		{
-			ShortcutExtensions.DOKill(VideoAdObj.transform);
+			VideoAdObj.transform.DOKill();
 			VideoAdObj.transform.localScale = Vector3.one;
-			ShortcutExtensions.DOKill(LivesObj.transform);
-			Vector3 localPosition = VideoAdObj.transform.localPosition;
-			localPosition.x = 0f;
-			VideoAdObj.transform.localPosition = localPosition;
+			LivesObj.transform.DOKill();
+			Vector3 videoPos = VideoAdObj.transform.localPosition;
+			videoPos.x = 0f;
+			VideoAdObj.transform.localPosition = videoPos;
 			VideoAdObj.transform.localScale = new Vector3(1.3f, 1.3f, 1f);
 			VideoAdObj.SetActive(true);
 			LivesObj.SetActive(false);
 		}
 		else
 		{
-			ShortcutExtensions.DOKill(VideoAdObj.transform);
+			VideoAdObj.transform.DOKill();
 			VideoAdObj.transform.localScale = Vector3.one;
-			ShortcutExtensions.DOKill(LivesObj.transform);
+			LivesObj.transform.DOKill();
 			LivesObj.transform.localScale = Vector3.one;
 			// With both options shown, they sit symmetrically at x = -62 and x = 62.
 			VideoAdObj.transform.localPosition = new Vector3(-62f, -10f, 0f);
@@ -179,22 +179,22 @@ public class CountinueScreen : MonoBehaviour
 			{
 				if (PlayerPrefs.GetInt("Lives", 0) > 0)
 				{
-					ShortcutExtensions.DOKill(CircleFill);
-					ShortcutExtensions.DOScale(VideoAdObj.transform, Vector3.zero, 0.25f);
-					Vector3 localPosition = LivesObj.transform.localPosition;
-					localPosition.x = 0f;
-					ShortcutExtensions.DOLocalMove(LivesObj.transform, localPosition, 0.25f);
-					ShortcutExtensions.DOScale(LivesObj.transform, new Vector3(1.3f, 1.3f, 1f), 0.25f);
+					CircleFill.DOKill();
+					VideoAdObj.transform.DOScale(Vector3.zero, 0.25f);
+					Vector3 livesPos = LivesObj.transform.localPosition;
+					livesPos.x = 0f;
+					LivesObj.transform.DOLocalMove(livesPos, 0.25f);
+					LivesObj.transform.DOScale(new Vector3(1.3f, 1.3f, 1f), 0.25f);
 				}
 			}
 			else
 			{
-				ShortcutExtensions.DOKill(CircleFill);
-				ShortcutExtensions.DOScale(VideoAdObj.transform, Vector3.zero, 0.25f);
-				Vector3 localPosition2 = LivesObj.transform.localPosition;
-				localPosition2.x = 0f;
-				ShortcutExtensions.DOLocalMove(LivesObj.transform, localPosition2, 0.25f);
-				ShortcutExtensions.DOScale(LivesObj.transform, new Vector3(1.3f, 1.3f, 1f), 0.25f);
+				CircleFill.DOKill();
+				VideoAdObj.transform.DOScale(Vector3.zero, 0.25f);
+				Vector3 livesPos = LivesObj.transform.localPosition;
+				livesPos.x = 0f;
+				LivesObj.transform.DOLocalMove(livesPos, 0.25f);
+				LivesObj.transform.DOScale(new Vector3(1.3f, 1.3f, 1f), 0.25f);
 			}
 		}
 		else
@@ -220,7 +220,7 @@ public class CountinueScreen : MonoBehaviour
 	{
 		EnablePopup(isEnable: false);
 		// Ending the run resets the score and multiplier before a new game starts.
-		GameManager.instance.score = 0L;
+		GameManager.instance.score = 0;
 		GameManager.instance.multiplier = 1;
 		StackManager.instance.ClearStack();
 		GameManager.instance.InitiateGame();

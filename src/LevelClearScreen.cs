@@ -40,14 +40,14 @@ public class LevelClearScreen : MonoBehaviour
 			localizedValue = localizedValue.Replace("10", PlayerPrefs.GetInt("CurrentLevel", 1).ToString());
 			LevelClearText.text = localizedValue;
 			scoreText.text = GameManager.instance.score.ToString();
-			long num = Convert.ToInt64(PlayerPrefs.GetString("BestScore", "0"));
+			long bestScore = Convert.ToInt64(PlayerPrefs.GetString("BestScore", "0"));
 			// Equal scores are written again, which is harmless. The best score only ever rises.
-			if (num <= GameManager.instance.score)
+			if (bestScore <= GameManager.instance.score)
 			{
-				num = GameManager.instance.score;
+				bestScore = GameManager.instance.score;
 				PlayerPrefs.SetString("BestScore", GameManager.instance.score.ToString());
 			}
-			BestScoreText.text = LocalizationManager.instance.GetLocalizedValue("BEST") + " : " + num;
+			BestScoreText.text = LocalizationManager.instance.GetLocalizedValue("BEST") + " : " + bestScore;
 		}
 	}
 

@@ -17,14 +17,14 @@ public class LevelFailScreen : MonoBehaviour {
 		{
 			instance = this;
 		}
-		// The screen starts hidden and only appears through EnableObj1(true).
+		// The screen starts hidden and only appears through EnableObj(true).
 		this.gameObject.SetActive (false);
 
 		RateBtn.gameObject.SetActive(true);
 		LeaderboardBtn.gameObject.SetActive(false);
 	}
 
-	public void EnableObj1(bool isEnable)
+	public void EnableObj(bool isEnable)
 	{
 		this.gameObject.SetActive (isEnable);
 
@@ -50,7 +50,7 @@ public class LevelFailScreen : MonoBehaviour {
 
 	public void ReplayBtn()
 	{
-		this.EnableObj1 (false);
+		this.EnableObj (false);
 		StackManager.instance.ClearStack ();
 		GameManager.instance.InitiateGame ();
 		Menu.instance.EnableObj (true);
@@ -68,7 +68,7 @@ public class LevelFailScreen : MonoBehaviour {
 
 	public void MainMenuBtn()
 	{
-		this.EnableObj1 (false);
+		this.EnableObj (false);
 		StackManager.instance.ClearStack ();
 		GameManager.instance.InitiateGame ();
 		Menu.instance.EnableObj (true);

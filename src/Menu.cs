@@ -233,7 +233,7 @@ public class Menu : MonoBehaviour
     {
         VoodooSauce.ShowBanner(MyBannerDisplayedCallback);
     }
-    void MyBannerDisplayedCallback(float _digit)
+    void MyBannerDisplayedCallback(float _bannerHeight)
     {
         print("Banner Displayed");
     }
@@ -247,9 +247,9 @@ public class Menu : MonoBehaviour
         {
             if (!GameManager.instance.isV110_PositionsOfButton) // v110 : Positions of Map Buttons
             {
-                Vector3 temp = HeartBtnObj.transform.localPosition;
-                temp.y = -110f;
-                HeartBtnObj.transform.localPosition = temp;
+                Vector3 heartPos = HeartBtnObj.transform.localPosition;
+                heartPos.y = -110f;
+                HeartBtnObj.transform.localPosition = heartPos;
                 HeartBtnObj.SetActive(true);
             }
         }
@@ -268,9 +268,9 @@ public class Menu : MonoBehaviour
         {
             if (!GameManager.instance.isV110_PositionsOfButton) // v110 : Positions of Map Buttons
             {
-                Vector3 temp = HeartBtnObj.transform.localPosition;
-                temp.y = -110f;
-                HeartBtnObj.transform.localPosition = temp;
+                Vector3 heartPos = HeartBtnObj.transform.localPosition;
+                heartPos.y = -110f;
+                HeartBtnObj.transform.localPosition = heartPos;
                 HeartBtnObj.SetActive(true);
             }
         }
@@ -312,11 +312,11 @@ public class Menu : MonoBehaviour
         ExclimationObj.SetActive(false);
 
         // The alert shows if any entry reports an unlock; an empty array leaves it hidden.
-        bool[] cardArray = CannonSelectionScreen.instance.CheckForUnlock();
+        bool[] unlockFlags = CannonSelectionScreen.instance.CheckForUnlock();
 
-        for (int i = 0; i < cardArray.Length; i++)
+        for (int i = 0; i < unlockFlags.Length; i++)
         {
-            if (cardArray[i] == true)
+            if (unlockFlags[i])
             {
                 ExclimationObj.SetActive(true);
                 break;
@@ -384,11 +384,11 @@ public class Menu : MonoBehaviour
             {
                 SettingsPanelAB.transform.GetChild(i).DOScale(Vector3.one, 0.15f).SetDelay(i * 0.08f).SetEase(Ease.Linear);
 
-                Transform tempChild = SettingsPanelAB.transform.GetChild(i).transform;
+                Transform child = SettingsPanelAB.transform.GetChild(i);
 
-                if (tempChild.gameObject.activeSelf)
+                if (child.gameObject.activeSelf)
                 {
-                    tempChild.localPosition = new Vector3(0, yPos, 0);
+                    child.localPosition = new Vector3(0, yPos, 0);
                     yPos = yPos - 40;
                 }
             }
@@ -408,11 +408,11 @@ public class Menu : MonoBehaviour
             {
                 SettingsPanel.transform.GetChild(i).DOScale(Vector3.one, 0.15f).SetDelay(i * 0.08f).SetEase(Ease.Linear);
 
-                Transform tempChild = SettingsPanel.transform.GetChild(i).transform;
+                Transform child = SettingsPanel.transform.GetChild(i);
 
-                if (tempChild.gameObject.activeSelf)
+                if (child.gameObject.activeSelf)
                 {
-                    tempChild.localPosition = new Vector3(0, yPos, 0);
+                    child.localPosition = new Vector3(0, yPos, 0);
                     yPos = yPos - 40;
                 }
             }

@@ -17,7 +17,7 @@ public class UnshippedTests : GameTest
 
         GameManager.instance.score = 42;
         GameManager.instance.multiplier = 3;
-        screen.EnableObj1(true);
+        screen.EnableObj(true);
         Assert.Equal("42", Shown("LevelFailScreen/Score"));
         Assert.Equal("BEST : 42", Shown("LevelFailScreen/BestScore"));
         Assert.Equal(0, GameManager.instance.score);
