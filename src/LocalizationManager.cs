@@ -25,10 +25,9 @@ public class LocalizationManager : MonoBehaviour {
 	public void LoadLocalizedText(string fileName)
 	{
 		localizedText = new Dictionary<string, string>();
-		string dataAsJson = string.Empty;
 
-        TextAsset _bonusJson = Resources.Load("Localization/" + fileName) as TextAsset;
-        dataAsJson = _bonusJson.text;
+        TextAsset jsonAsset = Resources.Load("Localization/" + fileName) as TextAsset;
+        string dataAsJson = jsonAsset.text;
 
 		LocalizationData loadedData = JsonUtility.FromJson<LocalizationData>(dataAsJson);
 

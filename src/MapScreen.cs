@@ -41,7 +41,7 @@ public class MapScreen : MonoBehaviour
 
         // Height over width; for example 1920x1080 gives about 1.78, which gets 60 degrees, and
         // only screens taller than 1.9 get 70.
-        float camRatio = (float)Screen.height / (float)Screen.width;
+        float camRatio = (float)Screen.height / Screen.width;
         if (camRatio < 1.4f)
         {
             MapCamera.instance.thisCamera.fieldOfView = 60;
@@ -81,7 +81,6 @@ public class MapScreen : MonoBehaviour
     public int GetThemeNumber(int _currentLevelNumber)
     {
         int partNumber = 0; //Number range 0-5
-        int levelNumber = 0; //Number range 0-6
 
         // Seven levels per world, levels counted from 1: level 1 to 7 give part 0, level 8 gives
         // part 1.
@@ -90,7 +89,6 @@ public class MapScreen : MonoBehaviour
         //somehow when on second map, theme number is more than 5. Because the series is like: beach(4), forest(5),mid forest(0)...
         partNumber = partNumber % 6;
 
-        levelNumber = (_currentLevelNumber - 1) % 7;
         return partNumber;
     }
 
@@ -110,16 +108,16 @@ public class MapScreen : MonoBehaviour
         partNumber = currentPartNumber % 6;
         levelNumber = (_currentLevelNumber - 1) % 7;
         scrollingPartNumber = currentPartNumber;
-        int scrollerNumber = partNumber;
+        int worldIndex = partNumber;
         // Slots from 3 up hold the current world and those after it; slots 0 to 2 are filled next
         // with the three worlds behind, taking the themes that follow in the cycle.
         for (int i = 3; i < RepositionedWorldsArray.Length; i++)
         {
-            RepositionedWorldsArray[i] = AllWorldsArray[scrollerNumber];
-            scrollerNumber++;
-            if (scrollerNumber >= AllWorldsArray.Length)
+            RepositionedWorldsArray[i] = AllWorldsArray[worldIndex];
+            worldIndex++;
+            if (worldIndex >= AllWorldsArray.Length)
             {
-                scrollerNumber = 0;
+                worldIndex = 0;
             }
             // LevelThemeNumber is the absolute part index: slot 3 is the current part and slot 0
             // is three parts earlier, so it can be negative.
@@ -130,11 +128,11 @@ public class MapScreen : MonoBehaviour
         // the forward slots, which with six worlds makes the ring wrap around.
         for (int i = 0; i < 3; i++)  //behind world. these are 3 world behind.
         {
-            RepositionedWorldsArray[i] = AllWorldsArray[scrollerNumber];
-            scrollerNumber++;
-            if (scrollerNumber >= AllWorldsArray.Length)
+            RepositionedWorldsArray[i] = AllWorldsArray[worldIndex];
+            worldIndex++;
+            if (worldIndex >= AllWorldsArray.Length)
             {
-                scrollerNumber = 0;
+                worldIndex = 0;
             }
             RepositionedWorldsArray[i].LevelThemeNumber = scrollingPartNumber + (i - 3);
         }
@@ -172,7 +170,7 @@ public class MapScreen : MonoBehaviour
         }
         else if (GameManager.instance.isV112_MapScreen_AsMainMenu)
         {
-            if(GameManager.instance.isLevelCleared == false)
+            if(!GameManager.instance.isLevelCleared)
             {
                 MapScreen_MainMenuObj.SetActive(true);
             }
@@ -263,7 +261,7 @@ public class MapScreen : MonoBehaviour
 
         //somehow when on second map, theme number is more than 5. Because the series is like: beach(4), forest(5),mid forest(0)...
         partNumber = partNumber % 6;
-        levelNumber = (levelNumberOnEffect) % 7;
+        levelNumber = levelNumberOnEffect % 7;
 
         Vector3 newPos = new Vector3(499, 21, AllWorldsArray[partNumber].AllBase[levelNumber].GreenCircle.transform.position.z - 10);
         // EnableMenu runs only when the camera tween completes.
@@ -398,14 +396,14 @@ public class MapScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// Finds the world whose LevelThemeNumber matches the given part number, despite the parameter
-    /// name; returns null when none does.
+    /// Finds the world whose LevelThemeNumber matches the given part number; returns null when
+    /// none does.
     /// </summary>
-    public Transform RepositionedObject(int _levelNumber)
+    public Transform RepositionedObject(int _partNumber)
     {
         for (int i = 0; i < RepositionedWorldsArray.Length; i++)
         {
-            if (RepositionedWorldsArray[i].LevelThemeNumber == _levelNumber)
+            if (RepositionedWorldsArray[i].LevelThemeNumber == _partNumber)
             {
                 return RepositionedWorldsArray[i].transform;
             }
@@ -419,11 +417,11 @@ public class MapScreen : MonoBehaviour
         // The desert theme has its cloud 27 units in front of the world; the other themes use 20.
         if (AllWorldsArray[GameManager.instance.currentTheme].themeName == "DesertTheme")
         {
-            pos.z = (AllWorldsArray[GameManager.instance.currentTheme].transform.localPosition.z - 27f);
+            pos.z = AllWorldsArray[GameManager.instance.currentTheme].transform.localPosition.z - 27f;
         }
         else
         {
-            pos.z = (AllWorldsArray[GameManager.instance.currentTheme].transform.localPosition.z - 20f);
+            pos.z = AllWorldsArray[GameManager.instance.currentTheme].transform.localPosition.z - 20f;
         }
         CloudObj.transform.localPosition = pos;
     }
@@ -434,11 +432,11 @@ public class MapScreen : MonoBehaviour
 
         if (AllWorldsArray[GameManager.instance.prevTheme].themeName == "DesertTheme")
         {
-            pos.z = (AllWorldsArray[GameManager.instance.prevTheme].transform.localPosition.z - 27f);
+            pos.z = AllWorldsArray[GameManager.instance.prevTheme].transform.localPosition.z - 27f;
         }
         else
         {
-            pos.z = (AllWorldsArray[GameManager.instance.prevTheme].transform.localPosition.z - 20f);
+            pos.z = AllWorldsArray[GameManager.instance.prevTheme].transform.localPosition.z - 20f;
         }
         CloudObj.transform.localPosition = pos;
 
@@ -446,11 +444,11 @@ public class MapScreen : MonoBehaviour
 
         if (AllWorldsArray[GameManager.instance.currentTheme].themeName == "DesertTheme")
         {
-            newPos.z = (AllWorldsArray[GameManager.instance.currentTheme].transform.localPosition.z - 27f);
+            newPos.z = AllWorldsArray[GameManager.instance.currentTheme].transform.localPosition.z - 27f;
         }
         else
         {
-            newPos.z = (AllWorldsArray[GameManager.instance.currentTheme].transform.localPosition.z - 20f);
+            newPos.z = AllWorldsArray[GameManager.instance.currentTheme].transform.localPosition.z - 20f;
         }
 
         CloudObj.transform.DOLocalMove(newPos, 1f).SetEase(Ease.InOutSine).SetDelay(1f);

@@ -141,9 +141,9 @@ public class MapScreen_BaseElement : MonoBehaviour
     void ReduceTower()
     {
         TowerObj.transform.DOKill();
-        Vector3 upPos = TowerObj.transform.localPosition;
-        upPos.y = -4;
-        TowerObj.transform.DOLocalMove(upPos, 0.5f).SetEase(Ease.OutSine);
+        Vector3 downPos = TowerObj.transform.localPosition;
+        downPos.y = -4;
+        TowerObj.transform.DOLocalMove(downPos, 0.5f).SetEase(Ease.OutSine);
         Vector3 rot = TowerObj.transform.localEulerAngles;
         rot.y += 720;
         TowerObj.transform.DOLocalRotate(rot, 0.5f, RotateMode.FastBeyond360).SetEase(Ease.InSine);
@@ -154,9 +154,9 @@ public class MapScreen_BaseElement : MonoBehaviour
         for (int i = 0; i < RingsObjsArray.Length; i++)
         {
             RingsObjsArray[i].transform.DOKill();
-            Vector3 upPos = RingsObjsArray[i].transform.localPosition;
-            upPos.y = 0.62f;
-            RingsObjsArray[i].transform.DOLocalMove(upPos, 0.4f).SetEase(Ease.InSine);
+            Vector3 downPos = RingsObjsArray[i].transform.localPosition;
+            downPos.y = 0.62f;
+            RingsObjsArray[i].transform.DOLocalMove(downPos, 0.4f).SetEase(Ease.InSine);
         }
     }
 
@@ -183,9 +183,9 @@ public class MapScreen_BaseElement : MonoBehaviour
     void ReduceTower_Animated()
     {
         TowerObj.transform.DOKill();
-        Vector3 upPos = TowerObj.transform.localPosition;
-        upPos.y = -4;
-        TowerObj.transform.DOLocalMove(upPos, 0.5f).SetEase(Ease.OutSine);
+        Vector3 downPos = TowerObj.transform.localPosition;
+        downPos.y = -4;
+        TowerObj.transform.DOLocalMove(downPos, 0.5f).SetEase(Ease.OutSine);
         Vector3 rot = TowerObj.transform.localEulerAngles;
         rot.y += 720;
         TowerObj.transform.DOLocalRotate(rot, 0.5f, RotateMode.FastBeyond360).SetEase(Ease.InSine).OnComplete(PlayParticle);
@@ -196,9 +196,9 @@ public class MapScreen_BaseElement : MonoBehaviour
         for (int i = 0; i < RingsObjsArray.Length; i++)
         {
             RingsObjsArray[i].transform.DOKill();
-            Vector3 upPos = RingsObjsArray[i].transform.localPosition;
-            upPos.y = 0.62f;
-            RingsObjsArray[i].transform.DOLocalMove(upPos, 0.4f).SetEase(Ease.InSine);
+            Vector3 downPos = RingsObjsArray[i].transform.localPosition;
+            downPos.y = 0.62f;
+            RingsObjsArray[i].transform.DOLocalMove(downPos, 0.4f).SetEase(Ease.InSine);
         }
     }
 

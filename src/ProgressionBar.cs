@@ -37,19 +37,19 @@ public class ProgressionBar : MonoBehaviour
     public void CreateDots()
     {
         // Starting x of the first marker, chosen so the visible markers sit centred on zero. Odd
-        // count 5 with dist 15: y = -2*15 = -30, giving -30, -15, 0, 15, 30. Even count 4: y = 7.5
-        // - 30 = -22.5, giving -22.5, -7.5, 7.5, 22.5.
-        float y = 0;
+        // count 5 with dist 15: startX = -2*15 = -30, giving -30, -15, 0, 15, 30. Even count 4:
+        // startX = 7.5 - 30 = -22.5, giving -22.5, -7.5, 7.5, 22.5.
+        float startX = 0;
         if (LevelManager.instance.subLevelCount % 2 != 0)
         {
-            int temp = LevelManager.instance.subLevelCount / 2;
-            y = -temp * dist;
+            int halfCount = LevelManager.instance.subLevelCount / 2;
+            startX = -halfCount * dist;
         }
 
         else
         {
-            int temp = LevelManager.instance.subLevelCount / 2;
-            y = (dist / 2) - (temp * dist);
+            int halfCount = LevelManager.instance.subLevelCount / 2;
+            startX = (dist / 2) - (halfCount * dist);
         }
 
         switch (progressionBarType)
@@ -59,7 +59,7 @@ public class ProgressionBar : MonoBehaviour
                 {
                     if (i < LevelManager.instance.subLevelCount)
                     {
-                        DotsList[i].transform.localPosition = new Vector3(y + (i * dist), 0, 0);
+                        DotsList[i].transform.localPosition = new Vector3(startX + (i * dist), 0, 0);
                     }
 
                     else
@@ -82,7 +82,7 @@ public class ProgressionBar : MonoBehaviour
                 {
                     if (i < LevelManager.instance.subLevelCount)
                     {
-                        DotsList[i].transform.localPosition = new Vector3(y + (i * dist), DotsList[i].transform.localPosition.y, 0);
+                        DotsList[i].transform.localPosition = new Vector3(startX + (i * dist), DotsList[i].transform.localPosition.y, 0);
                         ForgroundImages[i] = DotsList[i].transform.Find("Forground").GetComponent<Image>();
                         ForgroundImages[i].color = CurrentLevelColor;
                         ForgroundImages[i].fillAmount = 0;
@@ -96,17 +96,17 @@ public class ProgressionBar : MonoBehaviour
                 }
 
 
-                Vector3 t = LevelText.transform.parent.localPosition;
+                Vector3 labelPos = LevelText.transform.parent.localPosition;
                 // The level label sits one marker step to the left of the first marker, plus a
                 // further 3.5 units of gap.
-                t.x = y + (-1 * dist) - 3.5f;
-                LevelText.transform.parent.localPosition = t;
+                labelPos.x = startX + (-1 * dist) - 3.5f;
+                LevelText.transform.parent.localPosition = labelPos;
 
-                t = NextLevelText.transform.parent.localPosition;
+                labelPos = NextLevelText.transform.parent.localPosition;
                 // The next-level label sits one step past the last visible marker, mirroring the
                 // left label with the same 3.5 gap.
-                t.x = y + (LevelManager.instance.subLevelCount * dist) + 3.5f;
-                NextLevelText.transform.parent.localPosition = t;
+                labelPos.x = startX + (LevelManager.instance.subLevelCount * dist) + 3.5f;
+                NextLevelText.transform.parent.localPosition = labelPos;
 
                 NextLevelImage.color = NextLevelColor;
                 CurrentLevelImage.color = CurrentLevelColor;
@@ -119,7 +119,7 @@ public class ProgressionBar : MonoBehaviour
                 {
                     if (i < LevelManager.instance.subLevelCount)
                     {
-                        DotsList[i].transform.localPosition = new Vector3(y + (i * dist), DotsList[i].transform.localPosition.y, 0);
+                        DotsList[i].transform.localPosition = new Vector3(startX + (i * dist), DotsList[i].transform.localPosition.y, 0);
                         ForgroundImages[i] = DotsList[i].transform.Find("Forground").GetComponent<Image>();
                         ForgroundImages[i].color = CurrentLevelColor;
                         ForgroundImages[i].fillAmount = 0;
@@ -176,7 +176,7 @@ public class ProgressionBar : MonoBehaviour
                 {
                     if (i < LevelManager.instance.subLevelCount)
                     {
-                        DotsList[i].transform.localPosition = new Vector3(y + (i * dist), DotsList[i].transform.localPosition.y, 0);
+                        DotsList[i].transform.localPosition = new Vector3(startX + (i * dist), DotsList[i].transform.localPosition.y, 0);
                         ForgroundImages[i] = DotsList[i].transform.Find("Forground").GetComponent<Image>();
                         ForgroundImages[i].color = CurrentLevelColor;
                         ForgroundImages[i].fillAmount = 0;
@@ -204,7 +204,7 @@ public class ProgressionBar : MonoBehaviour
                 {
                     if (i < LevelManager.instance.subLevelCount)
                     {
-                        DotsList[i].transform.localPosition = new Vector3(y + (i * dist), DotsList[i].transform.localPosition.y, 0);
+                        DotsList[i].transform.localPosition = new Vector3(startX + (i * dist), DotsList[i].transform.localPosition.y, 0);
                         ForgroundImages[i] = DotsList[i].transform.Find("Forground").GetComponent<Image>();
                         ForgroundImages[i].color = CurrentLevelColor;
                         ForgroundImages[i].fillAmount = 0;
@@ -255,7 +255,7 @@ public class ProgressionBar : MonoBehaviour
                 {
                     if (i < LevelManager.instance.subLevelCount)
                     {
-                        DotsList[i].transform.localPosition = new Vector3(y + (i * dist), DotsList[i].transform.localPosition.y, 0);
+                        DotsList[i].transform.localPosition = new Vector3(startX + (i * dist), DotsList[i].transform.localPosition.y, 0);
                         ForgroundImages[i] = DotsList[i].transform.Find("Forground").GetComponent<Image>();
                         ForgroundImages[i].color = CurrentLevelColor;
                         ForgroundImages[i].fillAmount = 0;
@@ -434,31 +434,31 @@ public class ProgressionBar : MonoBehaviour
     /// </summary>
     public void BallHit(int _hitCount)
     {
-        float tempt = ((float)_hitCount / (float)totalHit);
-        tempt = 1 - tempt;
+        float fill = (float)_hitCount / totalHit;
+        fill = 1 - fill;
         switch (progressionBarType)
         {
             case ProgressionBarTypes.Default:
                 break;
 
             case ProgressionBarTypes.A:
-                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = tempt;
+                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = fill;
                 break;
 
             case ProgressionBarTypes.B:
-                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = tempt;
+                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = fill;
                 break;
 
             case ProgressionBarTypes.C:
-                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = tempt;
+                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = fill;
                 break;
 
             case ProgressionBarTypes.E:
-                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = tempt;
+                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = fill;
                 break;
 
             case ProgressionBarTypes.F:
-                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = tempt;
+                ForgroundImages[LevelManager.instance.currentPatternNo].fillAmount = fill;
                 break;
         }
     }

@@ -30,8 +30,8 @@ public class coverFlowUnit : MonoBehaviour
 		// Scale falls linearly from 1 at the panel centre to 0.4 one cell away. Convert.ToInt32
 		// rounds the pixel value before dividing. For example, with cellWidth = 175 and dist =
 		// 100, (175 - 60) = 115, so the scale is about 0.657.
-		float num = Convert.ToInt32((cellWidth - dist * downScale) / cellWidth * cellWidth);
-		num /= cellWidth;
-		transform.localScale = new Vector3(num, num, num);
+		float scale = Convert.ToInt32((cellWidth - dist * downScale) / cellWidth * cellWidth);
+		scale /= cellWidth;
+		transform.localScale = new Vector3(scale, scale, scale);
 	}
 }
