@@ -76,7 +76,7 @@ public class AudioManager_Pitch : MonoBehaviour
         {
             return;
         }
-        audioSource.pitch = 1 + (_perfectCounter - 1) * (0.1f);
+        audioSource.pitch = 1 + (_perfectCounter - 1) * 0.1f;
 
         PlaySingleSound(perfectClips[counter], 0.08f);
     }

@@ -9,7 +9,7 @@ public class BallElement : MonoBehaviour
 {
     SphereCollider circleCol;
     TrailRenderer trailRenderer;
-    Rigidbody rigidBody2D;
+    Rigidbody rigidBody;
 
     public bool isFireBall;
     public int perfectCounter;
@@ -27,7 +27,7 @@ public class BallElement : MonoBehaviour
     {
         circleCol = GetComponent<SphereCollider>();
         trailRenderer = GetComponent<TrailRenderer>();
-        rigidBody2D = GetComponent<Rigidbody>();
+        rigidBody = GetComponent<Rigidbody>();
     }
 
     /// <summary>
@@ -57,7 +57,7 @@ public class BallElement : MonoBehaviour
 
         circleCol.enabled = true;
         transform.forward = TankAnimation.instance.transform.forward;
-        transform.position = (TankAnimation.instance.CurrentTank).FirePos.position;
+        transform.position = TankAnimation.instance.CurrentTank.FirePos.position;
         // Speed-based, so 30 is units per second and travel time grows with the distance to local
         // z = 11.
         transform.DOLocalMove(new Vector3(0, 0, 11), 30f).SetSpeedBased(true).SetEase(Ease.Linear);
@@ -100,7 +100,7 @@ public class BallElement : MonoBehaviour
             transform.DOKill();
             // Destroy takes effect at the end of the frame, so the code below can still use this
             // transform.
-            Destroy(this.transform.gameObject);
+            Destroy(gameObject);
             if (!isFireBall)
             {
                 CustomHaptic.instance.Trigger_Light();
@@ -216,7 +216,7 @@ public class BallElement : MonoBehaviour
 
             canAcceptCall = false;
             transform.DOKill();
-            Destroy(this.transform.gameObject);
+            Destroy(gameObject);
             CustomHaptic.instance.Trigger_Light();
             AudioManager.instance.PlayFireSound(perfectCounter);
             HUD_Manager.instance.BallHit(1);
@@ -241,7 +241,7 @@ public class BallElement : MonoBehaviour
 
             canAcceptCall = false;
             transform.DOKill();
-            Destroy(this.transform.gameObject);
+            Destroy(gameObject);
             CustomHaptic.instance.Trigger_Light();
             AudioManager.instance.PlayFireSound(perfectCounter);
             HUD_Manager.instance.BallHit(1);
@@ -358,9 +358,9 @@ public class BallElement : MonoBehaviour
                 transform.DOKill();
                 // When stopped, the ball drifts 1.5 to 3 units to a random side and back to z =
                 // -10 at 20 units per second.
-                int X = Random.Range(15, 30);
+                int drift = Random.Range(15, 30);
                 int direction = Random.Range(0, 2) == 0 ? 1 : -1;
-                transform.DOLocalMove(new Vector3((X * direction) * 0.1f, 0, -10), 20).SetSpeedBased(true).SetEase(Ease.Linear);
+                transform.DOLocalMove(new Vector3((drift * direction) * 0.1f, 0, -10), 20).SetSpeedBased(true).SetEase(Ease.Linear);
             }
         }
     }

@@ -404,11 +404,11 @@ public class BallsManager : MonoBehaviour
                 // The movement is the x delta in world space between this frame's pointer and last
                 // frame's pointer, at depth 10.
                 prevWorldPos = Camera.main.ScreenToWorldPoint(new Vector3(prevMousePosition.x, prevMousePosition.y, 10));
-                float pos = currentWorldPos.x - prevWorldPos.x;
+                float deltaX = currentWorldPos.x - prevWorldPos.x;
 
-                if (pos > 0 || pos < 0)
+                if (deltaX > 0 || deltaX < 0)
                 {
-                    TankAnimation.instance.MoveTankParent(pos);
+                    TankAnimation.instance.MoveTankParent(deltaX);
                 }
 
                 prevMousePosition = Input.mousePosition;
@@ -665,10 +665,6 @@ public class BallsManager : MonoBehaviour
                 // Haptic
                 CustomHaptic.instance.Trigger_Heavy();
             }
-            else
-            {
-                
-            }
         }
     }
 
@@ -904,7 +900,7 @@ public class BallsManager : MonoBehaviour
             stackListCount = 8;
         }
 
-        int notFired = 0;
+        int firedDestroyed = 0;
 
         for (int i = 0; i < BallsList.Count; i++)
         {
@@ -916,7 +912,7 @@ public class BallsManager : MonoBehaviour
                 // counted, so fewer unfired balls are removed below.
                 if(ballE.isBallFired && ballE.canAcceptCall)
                 {
-                    notFired++;
+                    firedDestroyed++;
 
                     ballE.canAcceptCall = false;
                     ballE.transform.DOKill();
@@ -930,7 +926,7 @@ public class BallsManager : MonoBehaviour
 
         // With 8 pieces swallowed and 3 balls in flight, 4 unfired balls are consumed. A negative
         // count removes nothing.
-        RemoveBalls(stackListCount - notFired - 1);
+        RemoveBalls(stackListCount - firedDestroyed - 1);
         StackManager.instance.SwallowEffect(stackListCount);
 
 

@@ -39,9 +39,9 @@ public class Base : MonoBehaviour
     /// <summary>
     /// True means the path cast missed, and the arrows get the highlight colour.
     /// </summary>
-    public void ChangeColorOfArrow(bool _isBase)
+    public void ChangeColorOfArrow(bool _isPathClear)
     {
-        if (_isBase)
+        if (_isPathClear)
         {
             ArrowsImage.color = Arrow_HighlightColor;
         }

@@ -22,10 +22,10 @@ public class BaseCircleAnimation : MonoBehaviour
         transform.DOKill();
         transform.localScale = new Vector3(0.64f, 0.64f, 1);
 
-        transform.DOScale(new Vector3(0.1f, 0.1f, 1), 0.5f).SetEase(Ease.OutSine).OnComplete(ScaleAnimation1);
+        transform.DOScale(new Vector3(0.1f, 0.1f, 1), 0.5f).SetEase(Ease.OutSine).OnComplete(ScaleBack);
     }
 
-    void ScaleAnimation1()
+    void ScaleBack()
     {
         transform.DOKill();
         transform.localScale = new Vector3(0.1f, 0.1f, 1);

@@ -191,10 +191,10 @@ public class GameManager : MonoBehaviour
 		/// <summary>
 		/// /aspect screen expand////
 		/// </summary>
-		float tempAspect = Screen.height / (float)Screen.width;
+		float aspectRatio = Screen.height / (float)Screen.width;
 		// Tall screens with a height to width ratio above 1.9, such as 2160 by 1080, get a wider
 		// field of view.
-		if (tempAspect > 1.9f)
+		if (aspectRatio > 1.9f)
 			Camera.main.fieldOfView = 65;
 		/// <summary>
 		/// /aspect screen expand////
@@ -352,27 +352,27 @@ public class GameManager : MonoBehaviour
 			Invoke("CheckDevicePerformance", .1f);
 		} else
 		{
-			float temp = 0;
+			float fpsSum = 0;
 
 			for (int i = 0; i < FPS.Length; i++)
-				temp += FPS[i];
+				fpsSum += FPS[i];
 
-			SetDevicePerformance(temp / FPS.Length);
+			SetDevicePerformance(fpsSum / FPS.Length);
 		}
 		// Raised after the final call too, so the counter ends past 30 and a later call would not
 		// sample again.
 		FPSCheckCounter++;
 	}
 
-	private void SetDevicePerformance(float temp)
+	private void SetDevicePerformance(float averageFps)
 	{
-		print("Average FPS ======  " + temp);
+		print("Average FPS ======  " + averageFps);
 
 		// An average of 50 or below chooses quality level 1 and turns haptics off; anything higher
 		// chooses level 2.
-		if (temp <= 50)
+		if (averageFps <= 50)
 		{
-			print("Decreasing Quality " + temp);
+			print("Decreasing Quality " + averageFps);
 			if (QualitySettings.GetQualityLevel() != 1)
 				QualitySettings.SetQualityLevel(1, true);
 			
@@ -380,7 +380,7 @@ public class GameManager : MonoBehaviour
 			PlayerPrefs.SetInt("Haptic", 0);
 		} else
 		{
-			print("Increasing Quality " + temp);
+			print("Increasing Quality " + averageFps);
 			if (QualitySettings.GetQualityLevel() != 2)
 				QualitySettings.SetQualityLevel(2, true);
 			
@@ -570,9 +570,9 @@ public class GameManager : MonoBehaviour
 		// The balls sit one unit behind the tank along its facing, then drop to a fixed height.
 		BallsManager.instance.transform.position = TankAnimation.instance.transform.position - TankAnimation.instance.transform.forward.normalized;
 
-		Vector3 temp = BallsManager.instance.transform.position;
-		temp.y = -1.75f;
-		BallsManager.instance.transform.position = temp;
+		Vector3 ballsPos = BallsManager.instance.transform.position;
+		ballsPos.y = -1.75f;
+		BallsManager.instance.transform.position = ballsPos;
 
 		BaseManager.instance.SetStaticCollider();
 		canAcceptCall = true;
@@ -624,7 +624,7 @@ public class GameManager : MonoBehaviour
 		Invoke("EnableLevelClearScreeen", 1);
 
 		// Called from inside SubLevelClear, so its guard also covers this call.
-		VoodooSauce.OnGameFinished(true, (float)instance.score);
+		VoodooSauce.OnGameFinished(true, instance.score);
 		Custom_Gameanalytics.instance.SendProgressionEvent(Custom_Gameanalytics.ProgressionState.Complete, "Level_" + PlayerPrefs.GetInt("CurrentLevel", 1).ToString());
 
 		if (isV17_AnimalSkins)
@@ -657,24 +657,24 @@ public class GameManager : MonoBehaviour
 			canAcceptCall = false;
 			BallsManager.instance.StopInput();
 
-			bool temp = LevelManager.instance.CheckLevelClear();
+			bool isLevelComplete = LevelManager.instance.CheckLevelClear();
 			if (isV110_CharacterMove)
-				if (!temp)
+				if (!isLevelComplete)
 					TankAnimation.instance.SetDefaultPos_EverySubLevelClear();
 
-			if (!temp)
+			if (!isLevelComplete)
 			{
 				// Tank path in four points: previous stack, then middle, tank and stack positions
 				// of the next base, in that order.
-				Vector3[] temp1 = new Vector3[4];
+				Vector3[] tankPath = new Vector3[4];
 				// Reads the previous base, so this branch needs currentPatternNo of at least 1; it
 				// relies on CheckLevelClear having moved on to the next pattern before returning
 				// false.
-				temp1[0] = BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo-1].StackPos.position;
-				temp1[1] = BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo].MiddlePos.position;
-				temp1[2] = BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo].TankPos.position;
-				temp1[3] = BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo].StackPos.position;
-				TankAnimation.instance.AssignPosition(temp1);
+				tankPath[0] = BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo-1].StackPos.position;
+				tankPath[1] = BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo].MiddlePos.position;
+				tankPath[2] = BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo].TankPos.position;
+				tankPath[3] = BaseManager.instance.BaseArray[LevelManager.instance.currentPatternNo].StackPos.position;
+				TankAnimation.instance.AssignPosition(tankPath);
 			} else
 			{
 				LevelClear();
@@ -716,7 +716,7 @@ public class GameManager : MonoBehaviour
 			else
 				Invoke("ShowCountinue", 1);  
 
-			VoodooSauce.OnGameFinished(false, (float)instance.score);
+			VoodooSauce.OnGameFinished(false, instance.score);
 			Custom_Gameanalytics.instance.SendProgressionEvent(Custom_Gameanalytics.ProgressionState.Fail, "Level_" + PlayerPrefs.GetInt("CurrentLevel", 1).ToString());
 			 
 			if (isV17_AnimalSkins)

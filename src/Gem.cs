@@ -115,7 +115,7 @@ public class Gem : MonoBehaviour
     {
         // Kills any tween with id 50, so a spin already running from a previous clear cannot
         // overlap this one.
-        DG.Tweening.DOTween.Kill(50);
+        DOTween.Kill(50);
         this.transform.localEulerAngles = Vector3.zero;
         if (GameManager.instance.isV110_MovementFaster)
         {

@@ -194,10 +194,10 @@ public class LevelManager : MonoBehaviour
         }
     }
 
-    PresetPattern GetEasyPattern(int levelNumber = -1)
+    PresetPattern GetEasyPattern(int patternIndex = -1)
     {
         PresetPattern pattern = null;
-        if (levelNumber == -1)
+        if (patternIndex == -1)
         {
             pattern = Instantiate(EasyPatterns[Random.Range(0, EasyPatterns.Length)]);
             for (int i = 0; i < pattern.RingList.Count; i++)
@@ -209,7 +209,7 @@ public class LevelManager : MonoBehaviour
         }
         else
         {
-            pattern = Instantiate(EasyPatterns[levelNumber]);
+            pattern = Instantiate(EasyPatterns[patternIndex]);
             for (int i = 0; i < pattern.RingList.Count; i++)
             {
                 pattern.RingList[i].rotationType = 0;
@@ -233,7 +233,7 @@ public class LevelManager : MonoBehaviour
             // truncated to int, e.g. 100 becomes 95.
             pattern = GetEasyPattern();
             for (int i = 0; i < pattern.RingList.Count; i++)
-                pattern.RingList[i].rotationDuration = (int)(((float)pattern.RingList[i].rotationDuration) * 0.95f);
+                pattern.RingList[i].rotationDuration = (int)(pattern.RingList[i].rotationDuration * 0.95f);
         }
         else
             pattern = Instantiate(MediumPatterns[Random.Range(0, MediumPatterns.Length)]);
@@ -256,7 +256,7 @@ public class LevelManager : MonoBehaviour
             // again, so an expert can chain three scalings.
             pattern = GetMediumPattern();
             for (int i = 0; i < pattern.RingList.Count; i++)
-                pattern.RingList[i].rotationDuration = (int)(((float)pattern.RingList[i].rotationDuration) * 0.965f);
+                pattern.RingList[i].rotationDuration = (int)(pattern.RingList[i].rotationDuration * 0.965f);
         }
         else
             pattern = Instantiate(HardPatterns[Random.Range(0, HardPatterns.Length)]);
@@ -277,7 +277,7 @@ public class LevelManager : MonoBehaviour
         {
             pattern = GetHardPattern();
             for (int i = 0; i < pattern.RingList.Count; i++)
-                pattern.RingList[i].rotationDuration = (int)(((float)pattern.RingList[i].rotationDuration) * 0.98f);
+                pattern.RingList[i].rotationDuration = (int)(pattern.RingList[i].rotationDuration * 0.98f);
         }
         else
             pattern = Instantiate(ExpertPatterns[Random.Range(0, ExpertPatterns.Length)]);

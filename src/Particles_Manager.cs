@@ -55,10 +55,10 @@ public class Particles_Manager : MonoBehaviour
 		// hit; a hit on an eleventh burst takes over the oldest one.
 		Ball_RightHit_Particles_Array = new ParticleSystem[10];
 		for (int i = 0; i < 10; i++) {
-			ParticleSystem go = (ParticleSystem)Instantiate (Ball_RightHit_Particle_Prefab);
-			Ball_RightHit_Particles_Array [i] = go;
-			go.transform.parent = transform;
-			go.gameObject.SetActive (false);
+			ParticleSystem hitParticle = Instantiate (Ball_RightHit_Particle_Prefab);
+			Ball_RightHit_Particles_Array [i] = hitParticle;
+			hitParticle.transform.parent = transform;
+			hitParticle.gameObject.SetActive (false);
 		}
 		// The prefab object itself is hidden after cloning so it never shows as an extra burst in
 		// the scene.
@@ -81,9 +81,9 @@ public class Particles_Manager : MonoBehaviour
 		Ball_RightHit_Particles_Array [rightHit_Counter].Clear ();
 		Ball_RightHit_Particles_Array [rightHit_Counter].transform.position = _pos;
 		ParticleSystem.MainModule main = Ball_RightHit_Particles_Array [rightHit_Counter].main;
-		// The caller gives the angle in degrees, but startRotation takes radians; 0.017453292 is
-		// pi/180, so 90 becomes about 1.5708.
-		main.startRotation = 0.017453292f * _angle;
+		// The caller gives the angle in degrees, but startRotation takes radians, so 90 becomes
+		// about 1.5708.
+		main.startRotation = Mathf.Deg2Rad * _angle;
 		main.startColor = (Color)_col;
 		Ball_RightHit_Particles_Array [rightHit_Counter].transform.localScale = _scale;
 		ParticleSystemRenderer renderer = Ball_RightHit_Particles_Array [rightHit_Counter].gameObject.GetComponent<ParticleSystemRenderer> ();
@@ -158,15 +158,14 @@ public class Particles_Manager : MonoBehaviour
 		// Needs at least three confetti systems; all three fire together one unit below the
 		// target, on layer 10.
 		for (int i = 0; i < 3; i++) {
-			int index = i;
-			ConfettiParticles [index].gameObject.layer = 10;
-			for (int j = 0; j < ConfettiParticles [index].transform.childCount; j++) {
-				ConfettiParticles [index].transform.GetChild (j).gameObject.layer = 10;
+			ConfettiParticles [i].gameObject.layer = 10;
+			for (int j = 0; j < ConfettiParticles [i].transform.childCount; j++) {
+				ConfettiParticles [i].transform.GetChild (j).gameObject.layer = 10;
 			}
-			ConfettiParticles [index].gameObject.SetActive (true);
-			ConfettiParticles [index].Clear ();
-			ConfettiParticles [index].transform.position = _pos.position - new Vector3 (0, 1, 0);
-			ConfettiParticles [index].Play ();
+			ConfettiParticles [i].gameObject.SetActive (true);
+			ConfettiParticles [i].Clear ();
+			ConfettiParticles [i].transform.position = _pos.position - new Vector3 (0, 1, 0);
+			ConfettiParticles [i].Play ();
 		}
 	}
 
@@ -175,13 +174,13 @@ public class Particles_Manager : MonoBehaviour
 		// Any of the four fever flags selects the fever fire trail, attached to the ball so it
 		// follows it.
 		if (GameManager.instance.isV16_FeverMode || GameManager.instance.isV17_FeverMode_AutoExtended || GameManager.instance.isV17_FeverMode_Auto || GameManager.instance.isV17_FeverMode_Trigger) {
-			ParticleSystem fireball = (ParticleSystem)Instantiate (FeverFireParticle);
+			ParticleSystem fireball = Instantiate (FeverFireParticle);
 			fireball.transform.parent = _ballTransform;
 			fireball.transform.localPosition = Vector3.zero;
 			fireball.gameObject.SetActive (true);
 			fireball.Play ();
 		} else {
-			ParticleSystem fireball = (ParticleSystem)Instantiate (FireBallParticle);
+			ParticleSystem fireball = Instantiate (FireBallParticle);
 			if (GameManager.instance.isV16_FeverMode || GameManager.instance.isV17_FeverMode_AutoExtended || GameManager.instance.isV17_FeverMode_Auto || GameManager.instance.isV17_FeverMode_Trigger) {
 				fireball.startLifetime = 0.07f;
 			}
@@ -195,7 +194,7 @@ public class Particles_Manager : MonoBehaviour
 	public void PlayFireExplosionParticle (Transform _ballTransform)
 	{
 		if (GameManager.instance.isV16_FeverMode || GameManager.instance.isV17_FeverMode_AutoExtended || GameManager.instance.isV17_FeverMode_Auto || GameManager.instance.isV17_FeverMode_Trigger) {
-			ParticleSystem explosion = (ParticleSystem)Instantiate (FeverExplosionParticle);
+			ParticleSystem explosion = Instantiate (FeverExplosionParticle);
 			explosion.transform.parent = _ballTransform;
 			explosion.transform.localPosition = Vector3.zero;
 			// Parented to take the ball's position, then detached so the explosion stays put when

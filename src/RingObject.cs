@@ -22,7 +22,7 @@ public class RingObject : MonoBehaviour
 		Top
 	}
 
-	private RingObject.ThisUpdate thisUpdate;
+	private ThisUpdate thisUpdate;
     public bool flatNormals;
     public float radius0;
     public float radius1;
@@ -179,26 +179,26 @@ public class RingObject : MonoBehaviour
 			int triCount = 0;
 			float hStep = height / heightSegments;
 			for (int i = 0; i < calcSides; i++) {
-				float angleRad = ((float)i / (float)sides) * Mathf.PI * 2;
-				Vector3 newVert3 = new Vector3 (Mathf.Cos (angleRad), 0, Mathf.Sin (angleRad)).normalized;
-				float angleRad2 = ((float)(i + 1) / (float)sides) * Mathf.PI * 2;
+				float angleRad = ((float)i / sides) * Mathf.PI * 2;
+				Vector3 startDir = new Vector3 (Mathf.Cos (angleRad), 0, Mathf.Sin (angleRad)).normalized;
+				float angleRad2 = ((float)(i + 1) / sides) * Mathf.PI * 2;
 				if (i + 1 == calcSides) {
 					angleRad2 = calcSlice;
 				}
-				Vector3 newVert4 = new Vector3 (Mathf.Cos (angleRad2), 0, Mathf.Sin (angleRad2)).normalized;
+				Vector3 endDir = new Vector3 (Mathf.Cos (angleRad2), 0, Mathf.Sin (angleRad2)).normalized;
 				float currentHeight = 0.0f;
 				int tri = vertCount;
-				Vector3 normal = (newVert3 + newVert4).normalized;
+				Vector3 normal = (startDir + endDir).normalized;
 				for (int h = 0; h <= heightSegments; h++) {
-					vertices [vertCount] = pivotPos + newVert3 * radius1 + new Vector3 (0, currentHeight, 0);
-					vertices [vertCount + 1] = pivotPos + newVert4 * radius1 + new Vector3 (0, currentHeight, 0.0f);
+					vertices [vertCount] = pivotPos + startDir * radius1 + new Vector3 (0, currentHeight, 0);
+					vertices [vertCount + 1] = pivotPos + endDir * radius1 + new Vector3 (0, currentHeight, 0.0f);
 					normals [vertCount] = normal;
 					normals [vertCount + 1] = normal;
 					uvs [vertCount] = new Vector2 ((float)i / sides, (float)h / heightSegments);
 					uvs [vertCount + 1] = new Vector2 ((float)(i + 1) / sides, (float)h / heightSegments);
 
-					vertices [vertCount + vertHalfCount] = pivotPos + newVert3 * radius0 + new Vector3 (0, currentHeight, 0.0f);
-					vertices [vertCount + vertHalfCount + 1] = pivotPos + newVert4 * radius0 + new Vector3 (0, currentHeight, 0.0f);
+					vertices [vertCount + vertHalfCount] = pivotPos + startDir * radius0 + new Vector3 (0, currentHeight, 0.0f);
+					vertices [vertCount + vertHalfCount + 1] = pivotPos + endDir * radius0 + new Vector3 (0, currentHeight, 0.0f);
 					// Inner wall normals are the outer ones negated, so they point toward the
 					// axis.
 					normals [vertCount + vertHalfCount] = -normal;
@@ -233,8 +233,8 @@ public class RingObject : MonoBehaviour
 			}
 		} else {
 			int vertCount = 0;
-			int counter = 0;
-			int counter2 = 0;
+			int triCount = 0;
+			int tri = 0;
 			float hStep = height / heightSegments;
 			//Build verts and uvs
 			for (int i = 0; i <= calcSides; i++) {
@@ -251,11 +251,11 @@ public class RingObject : MonoBehaviour
 					normals [vertCount] = vert;
 					// The texture is split into thirds. The outer wall maps to v 0 to 0.333, the
 					// inner wall to 0.667 to 1, and the radial top cap to the 0.333 to 0.666 band.
-					uvs [vertCount] = new Vector2 (((float)i / sides) * 1.0f, ((float)h / heightSegments) * 0.333f);
+					uvs [vertCount] = new Vector2 ((float)i / sides, ((float)h / heightSegments) * 0.333f);
 
                     vertices [vertCount + vertHalfCount] = pivotPos + vert * radius0 + new Vector3 (0, currentHeight, 0);
 					normals [vertCount + vertHalfCount] = -vert;
-                    uvs[vertCount + vertHalfCount] = new Vector2(((float)i / sides) * 1.0f, 1f - ((float)h / heightSegments) * 0.333f);
+                    uvs[vertCount + vertHalfCount] = new Vector2((float)i / sides, 1f - ((float)h / heightSegments) * 0.333f);
                     vertCount += 1;
 					currentHeight += hStep;
 				}
@@ -264,34 +264,34 @@ public class RingObject : MonoBehaviour
 			// Build triangles
 			for (int i = 0; i < calcSides; i++) {
 				// A column holds heightSegments + 1 vertices, and start is the first vertex of the
-				// next column. The extra counter2++ after the inner loop skips the top vertex,
+				// next column. The extra tri++ after the inner loop skips the top vertex,
 				// which has no quad above it.
 				int start = (i + 1) * (heightSegments + 1);
 				for (int h = 0; h < heightSegments; h++) {
-                        triangles[counter] = counter2;
-                        triangles[counter + 1] = counter2 + 1;
-                        triangles[counter + 2] = start;
-                        triangles[counter + 3] = start;
-                        triangles[counter + 4] = counter2 + 1;
-                        triangles[counter + 5] = start + 1;
+                        triangles[triCount] = tri;
+                        triangles[triCount + 1] = tri + 1;
+                        triangles[triCount + 2] = start;
+                        triangles[triCount + 3] = start;
+                        triangles[triCount + 4] = tri + 1;
+                        triangles[triCount + 5] = start + 1;
 
-                        triangles[counter + trisHalfCount] = start + vertHalfCount;
-                        triangles[counter + trisHalfCount+1] = counter2 + vertHalfCount + 1;
-                        triangles[counter + trisHalfCount+2] = counter2 + vertHalfCount;
-                        triangles[counter + trisHalfCount+3] = start + vertHalfCount + 1;
-                        triangles[counter + trisHalfCount+4] = counter2 + vertHalfCount+1;
-                        triangles[counter + trisHalfCount+5] = start + vertHalfCount;
-                        counter += 6;
-                        counter2++;
+                        triangles[triCount + trisHalfCount] = start + vertHalfCount;
+                        triangles[triCount + trisHalfCount+1] = tri + vertHalfCount + 1;
+                        triangles[triCount + trisHalfCount+2] = tri + vertHalfCount;
+                        triangles[triCount + trisHalfCount+3] = start + vertHalfCount + 1;
+                        triangles[triCount + trisHalfCount+4] = tri + vertHalfCount+1;
+                        triangles[triCount + trisHalfCount+5] = start + vertHalfCount;
+                        triCount += 6;
+                        tri++;
 					start++; 
 				}
-				counter2++;
+				tri++;
 			}
 		}
 		//Build caps
         int startIndex = vertCounter;
         int startTris = trisSideCount;
-        int vertcounter = startIndex;
+        int capVert = startIndex;
         int vertcapHalfCount = vertcapCount / 2;
         int halfTrisCount = trisCapCount / 2;
         // Scales the inner cap UVs to the radius ratio. For example, radius0 3.9 and radius1 4.3
@@ -304,44 +304,44 @@ public class RingObject : MonoBehaviour
                     angleRad = calcSlice;
                 }
                 Vector3 vert = new Vector3(Mathf.Cos(angleRad), 0, Mathf.Sin(angleRad)).normalized;
-                vertices[vertcounter] = pivotPos + vert * radius0 + new Vector3(0, height, 0);
-                normals[vertcounter] = new Vector3(0, 1, 0);
+                vertices[capVert] = pivotPos + vert * radius0 + new Vector3(0, height, 0);
+                normals[capVert] = new Vector3(0, 1, 0);
 
-                vertices[vertcounter + 1] = pivotPos + vert * radius1 + new Vector3(0, height, 0);
-                normals[vertcounter + 1] = new Vector3(0, 1, 0);
+                vertices[capVert + 1] = pivotPos + vert * radius1 + new Vector3(0, height, 0);
+                normals[capVert + 1] = new Vector3(0, 1, 0);
 
                 Vector2 uvDir = new Vector2(vert.x * 0.5f, vert.z * 0.5f);//Cap section uvs
                 Vector2 uvDirR = new Vector2(vert.x * ratio, vert.z * ratio);
                 Vector2 uvCenter = new Vector2(0.5f, 0.5f);
                 // U is divided by sides, not calcSides, so a partial ring uses only part of the
                 // texture width. For example, 75 of 100 segments covers u 0 to 0.75.
-                float uvX = (float)i / (float)sides;
+                float uvX = (float)i / sides;
                 if (radialMapping)
                 {
-                    uvs[vertcounter] = new Vector2(uvX * 1, 0.666f);
-                    uvs[vertcounter + 1] = new Vector2(uvX * 1, 0.333f);
+                    uvs[capVert] = new Vector2(uvX, 0.666f);
+                    uvs[capVert + 1] = new Vector2(uvX, 0.333f);
                 }
                 else
                 {
-                    uvs[vertcounter] = uvCenter + uvDirR;
-                    uvs[vertcounter + 1] = uvCenter + uvDir;
+                    uvs[capVert] = uvCenter + uvDirR;
+                    uvs[capVert + 1] = uvCenter + uvDir;
                 }
-                vertices[vertcounter + vertcapHalfCount] = pivotPos + vert * radius0 + (new Vector3(0.0f, 0.0f, 0.0f));
-                normals[vertcounter + vertcapHalfCount] = new Vector3(0, -1, 0);
+                vertices[capVert + vertcapHalfCount] = pivotPos + vert * radius0 + new Vector3(0.0f, 0.0f, 0.0f);
+                normals[capVert + vertcapHalfCount] = new Vector3(0, -1, 0);
 
-                vertices[vertcounter + 1 + vertcapHalfCount] = pivotPos + vert * radius1+ (new Vector3(0.0f, 0.0f, 0.0f));
-                normals[vertcounter + 1 + vertcapHalfCount] = new Vector3(0, -1, 0);
+                vertices[capVert + 1 + vertcapHalfCount] = pivotPos + vert * radius1+ new Vector3(0.0f, 0.0f, 0.0f);
+                normals[capVert + 1 + vertcapHalfCount] = new Vector3(0, -1, 0);
                 if (radialMapping)
                 {
-                    uvs[vertcounter + vertcapHalfCount] = new Vector2(uvX, 1);
-                    uvs[vertcounter + 1 + vertcapHalfCount] = new Vector2(uvX, 0);
+                    uvs[capVert + vertcapHalfCount] = new Vector2(uvX, 1);
+                    uvs[capVert + 1 + vertcapHalfCount] = new Vector2(uvX, 0);
                 }
                 else
                 {
-                    uvs[vertcounter + vertcapHalfCount] = uvCenter + uvDirR;
-                    uvs[vertcounter + 1 + vertcapHalfCount] = uvCenter + uvDir;
+                    uvs[capVert + vertcapHalfCount] = uvCenter + uvDirR;
+                    uvs[capVert + 1 + vertcapHalfCount] = uvCenter + uvDir;
                 }
-                vertcounter += 2;
+                capVert += 2;
         }
 
 
@@ -385,10 +385,10 @@ public class RingObject : MonoBehaviour
 				vertices [startSliceMapVert + 3] = vertices [vertHalfCount + heightSegments];
 
 				// slice 2
-				vertices [startSliceMapVert + 4] = vertices [(calcSides) * (heightSegments + 1) + heightSegments];
-				vertices [startSliceMapVert + 5] = vertices [(calcSides) * (heightSegments + 1) + vertHalfCount];
-				vertices [startSliceMapVert + 6] = vertices [(calcSides) * (heightSegments + 1)];
-				vertices [startSliceMapVert + 7] = vertices [(calcSides) * (heightSegments + 1) + vertHalfCount + heightSegments];
+				vertices [startSliceMapVert + 4] = vertices [calcSides * (heightSegments + 1) + heightSegments];
+				vertices [startSliceMapVert + 5] = vertices [calcSides * (heightSegments + 1) + vertHalfCount];
+				vertices [startSliceMapVert + 6] = vertices [calcSides * (heightSegments + 1)];
+				vertices [startSliceMapVert + 7] = vertices [calcSides * (heightSegments + 1) + vertHalfCount + heightSegments];
 			} else {
 				// slice 1
 				vertices [startSliceMapVert] = vertices [0];

@@ -54,12 +54,12 @@ public class RingsManager : MonoBehaviour {
         ClearRings();
 
 		// The last sub-level gets no rings when isV15_NoBarrier_Boss is set.
-		if (GameManager.instance.isV15_NoBarrier_Boss && (LevelManager.instance.currentPatternNo) == LevelManager.instance.subLevelCount - 1) {
+		if (GameManager.instance.isV15_NoBarrier_Boss && LevelManager.instance.currentPatternNo == LevelManager.instance.subLevelCount - 1) {
 			return;
 		}
 
         // The loops below set partArray cells of this pattern object to 0 as they consume them.
-        PresetPattern safePattern = (LevelManager.instance.SelectedPatterns [LevelManager.instance.currentPatternNo]);
+        PresetPattern safePattern = LevelManager.instance.SelectedPatterns [LevelManager.instance.currentPatternNo];
 
 
 		bool _tnt = false;
@@ -76,13 +76,13 @@ public class RingsManager : MonoBehaviour {
 		if (GameManager.instance.isV112_ReduceObstacle) {
 			// Finds each run of 1s by walking both ways around the 36 cells. A run longer than 2
 			// has its last cell, at normalIndex - 1, cleared in safePattern.
-			PresetPattern test = Instantiate(safePattern);
-			for (int r = 0; r < test.RingList.Count; r++) {
-				for (int p = 0; p < test.RingList [r].partArray.Length; p++) {
+			PresetPattern scanPattern = Instantiate(safePattern);
+			for (int r = 0; r < scanPattern.RingList.Count; r++) {
+				for (int p = 0; p < scanPattern.RingList [r].partArray.Length; p++) {
 					int currentBlockLength = 0;
 					int oppIndex = p - 1;
 					int normalIndex = p + 1;
-					if (test.RingList [r].partArray [p] == 1) {
+					if (scanPattern.RingList [r].partArray [p] == 1) {
 						currentBlockLength++;
 
 						if (oppIndex < 0) {
@@ -93,8 +93,8 @@ public class RingsManager : MonoBehaviour {
 							normalIndex = 0;
 						}
 
-						while (test.RingList [r].partArray [oppIndex] == 1) {
-							test.RingList [r].partArray [oppIndex] = 0;
+						while (scanPattern.RingList [r].partArray [oppIndex] == 1) {
+							scanPattern.RingList [r].partArray [oppIndex] = 0;
 							currentBlockLength++;
 							oppIndex--;
 							if (oppIndex < 0) {
@@ -106,8 +106,8 @@ public class RingsManager : MonoBehaviour {
 								break;
 							}
 						}
-						while (test.RingList [r].partArray [normalIndex] == 1) {
-							test.RingList [r].partArray [normalIndex] = 0;
+						while (scanPattern.RingList [r].partArray [normalIndex] == 1) {
+							scanPattern.RingList [r].partArray [normalIndex] = 0;
 							currentBlockLength++;
 							normalIndex++;
 							if (normalIndex > 35) {
@@ -126,7 +126,7 @@ public class RingsManager : MonoBehaviour {
 					}
 				}
 			}
-			Destroy (test.gameObject);
+			Destroy (scanPattern.gameObject);
 		}
 
         for (int i = 0; i < safePattern.RingList.Count; i++)
@@ -224,10 +224,10 @@ public class RingsManager : MonoBehaviour {
                                 } else {
                                     Destroy (newCollider.transform.GetChild (0).gameObject);
                                     _tnt = false;
-                                    GameObject copysphere = Instantiate (TNTPrefab);
-                                    copysphere.transform.parent = newCollider.transform;
-                                    copysphere.transform.localPosition = new Vector3 (ringScale + 0.2f, 0.25f, 0);
-                                    copysphere.transform.localEulerAngles = Vector3.zero;
+                                    GameObject tntObj = Instantiate (TNTPrefab);
+                                    tntObj.transform.parent = newCollider.transform;
+                                    tntObj.transform.localPosition = new Vector3 (ringScale + 0.2f, 0.25f, 0);
+                                    tntObj.transform.localEulerAngles = Vector3.zero;
                                 }
                             }
                         }

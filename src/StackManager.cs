@@ -34,9 +34,9 @@ public static class ShuffleManager
         for (int i = 0; i < array.Length; i++)
         {
             int otherIndex = UnityEngine.Random.Range(i, array.Length);
-            T tempIndex = array[otherIndex];
+            T temp = array[otherIndex];
             array[otherIndex] = array[i];
-            array[i] = tempIndex;
+            array[i] = temp;
         }
     }
 }
@@ -90,13 +90,13 @@ public class StackManager : MonoBehaviour
         }
         else if (GameManager.instance.isV17_FruitShapes && GameManager.instance.isV17_OtherShapes && GameManager.instance.isV17_SharpShapes)
         {
-            StackTowerArray = Enumerable.Concat(Enumerable.Concat(StackTowerFruitsArrayV17AB, StackTowerOtherArrayV17AB),
-                StackTowerSharpArrayV17AB).ToArray();
+            StackTowerArray = StackTowerFruitsArrayV17AB.Concat(StackTowerOtherArrayV17AB)
+                .Concat(StackTowerSharpArrayV17AB).ToArray();
             UnityEngine.Random.InitState(0);
         }
         else if (GameManager.instance.isV17_FruitShapes && GameManager.instance.isV17_OtherShapes)
         {
-            StackTowerArray = Enumerable.Concat(StackTowerFruitsArrayV17AB, StackTowerOtherArrayV17AB).ToArray();
+            StackTowerArray = StackTowerFruitsArrayV17AB.Concat(StackTowerOtherArrayV17AB).ToArray();
             UnityEngine.Random.InitState(0);
         }
         else if (GameManager.instance.isV17_FruitShapes)
@@ -121,7 +121,7 @@ public class StackManager : MonoBehaviour
             UnityEngine.Random.InitState(14);
         }
 
-        ShuffleManager.ShuffleUnity(StackTowerArray);
+        StackTowerArray.ShuffleUnity();
     }
 
     /// <summary>
@@ -181,7 +181,7 @@ public class StackManager : MonoBehaviour
                         .AssignMat(StackMaterials);
 
 
-        int counterIndex = 0;
+        int materialIndex = 0;
         int PositionCounter = 0;
         int ScaleCounter = 0;
         for (int i = 0; i < _number; i++)
@@ -190,11 +190,11 @@ public class StackManager : MonoBehaviour
             obj.transform.parent = this.transform;
             stackList.Add(obj);
 
-            if (counterIndex >= StackMaterials.Length)
-                counterIndex = 0;
+            if (materialIndex >= StackMaterials.Length)
+                materialIndex = 0;
             // The enum value picks which prefab child to show, so its order must match the
             // prefab's children. An out-of-range value falls back to child 0.
-            int stackType = ((int)CurrentTower.StackType);
+            int stackType = (int)CurrentTower.StackType;
             if (stackType >= obj.transform.childCount)
                 stackType = 0;
 
@@ -243,8 +243,8 @@ public class StackManager : MonoBehaviour
             // -45 degrees.
             obj.transform.localEulerAngles = new Vector3(0, CurrentTower.AngleY * i * stackAngleDir, 0);
 
-            obj.GetComponent<StackElement>().SetMatColors(stackType, StackMaterials[counterIndex]);
-            counterIndex++;
+            obj.GetComponent<StackElement>().SetMatColors(stackType, StackMaterials[materialIndex]);
+            materialIndex++;
         }
 
         StartEffect();
@@ -320,7 +320,6 @@ public class StackManager : MonoBehaviour
             GameObject obj = stackList[0].gameObject;
             stackList.Remove(obj);
 
-            StackElement elementScript = obj.GetComponent<StackElement>();
             DOTween.Kill("Stack_1", false);
             // No shrink or particle here. Elements stay visible for a second before being
             // destroyed.

@@ -335,7 +335,7 @@ public class TankElement : MonoBehaviour {
 		//
 
 		transform.DOScale(new Vector3(0.8f, 1.2f, 1) * multiplier, 0.08f).SetEase(Ease.InOutSine).SetId("Fever")
-			.SetLoops(-1, LoopType.Yoyo); ;
+			.SetLoops(-1, LoopType.Yoyo);
 	}//
 	public void StopFever()
 	{
